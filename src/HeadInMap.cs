@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using DG.Tweening;
 using UnityEngine.UI;
-using Game.Systems.MiniMaps;
 
 /// <summary>
 /// Map header: life count, refill countdown and remaining unlimited-life time.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Spine.Unity;
 using Spine;
 
 using UnityEngine;
@@ -10,9 +9,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using CommonCode;
-using Common_CS;
-using Common_Unity;
-using ASprite;
 
 public class MapsManager : MonoBehaviour {
 
@@ -550,7 +546,7 @@ public class MapsManager : MonoBehaviour {
 			yield return new WaitForSeconds(1.8f);
 			_lockClouds.RemoveAt(0);
 			int lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt (M_GameData.getIsOpenNewLevel())) / 30) * 30 + 30;
-			for(int i=0;i<30;i++){
+			for(int i=0;i<30 && lastShowBtnIndex + i < _btnLevelTransList.Count;i++){
 				if (_btnLevelTransList [lastShowBtnIndex + i] != null) {
 					_btnLevelTransList [lastShowBtnIndex + i].gameObject.SetActive (true);
 				}

@@ -346,6 +346,7 @@ public enum M_ItemCreateSort{
 }
 public enum M_ItemType{
     Normal = 0,
+    Common = Normal,
     FiveMarch = 1,
     CrossMarch = 2,
     FourMarch_Row = 3,

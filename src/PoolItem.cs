@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks an object spawned by PoolMaster.
+/// </summary>
+public class PoolItem : MonoBehaviour {
+}
