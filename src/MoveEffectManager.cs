@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using DG.Tweening;
 
 /// <summary>
@@ -22,8 +23,12 @@ public class MoveEffectManager : MonoBehaviour {
 	public void HensBearEgg(StoneManager hen)
 	{
 		M_GamePlay gp = M_GamePlay.Instance;
-		int x = Random.Range(0, 9), y = Random.Range(0, 9);
-		hen.SetEggBearPos(new Vector2((x - 4) * gp.UnitScale, (y - 4) * gp.UnitScale));
+		List<ItemManager> items = new List<ItemManager>();
+		foreach (GameObject go in gp.ItemPool)
+			if (go != null && go.GetComponent<ItemManager>().ItemType == M_ItemType.Normal) items.Add(go.GetComponent<ItemManager>());
+		if (items.Count == 0) return;
+		ItemManager im = items[Random.Range(0, items.Count)];
+		hen.SetEggBearPos(new Vector2((im.X - 4) * gp.UnitScale, (im.Y - 4) * gp.UnitScale));
 	}
 
 	public void HenFlyEffect(StoneManager hen, Vector2 pos)
