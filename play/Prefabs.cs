@@ -35,6 +35,9 @@ public static class Prefabs
 			Build.Set(t, "_HeroAnim", hero);
 			return root;
 		});
+		Vals vals = ScriptableObject.CreateInstance<Vals>();
+		vals._fxIceCrash = Engine.Prefab(null, delegate { return Build.Sprite("FxIceCrash", null).gameObject; });
+		Engine.RegisterAsset("Vals", vals);
 	}
 
 	/// <summary>A canvas root with CanvasAdjust and its "Scaler" child.</summary>

@@ -49,7 +49,7 @@ public static class Common_Expand {
 	/// <summary>True if key was locked less than lockTime seconds ago; otherwise locks it now.</summary>
 	public static bool isTimeLock(string key, float lockTime = 0.5f) {
 		float last, now = Time.time;
-		if (_locks.TryGetValue(key, out last) && now >= last && now - last < lockTime)
+		if (_locks.TryGetValue(key, out last) && now - last < lockTime)
 			return true;
 		_locks[key] = now;
 		return false;

@@ -82,14 +82,20 @@ public class ItemManager : MonoBehaviour {
 		m_Power = Mathf.Max(1, m_Power + n);
 	}
 
+	/// <summary>One move less on the bomb box; at nothing it goes off.</summary>
 	public void ChangeBombPower()
 	{
 		m_Power--;
+		Debug.Log("bomb box " + X + "," + Y + ": " + m_Power);
+		if (m_Power < 1) M_GamePlay.Instance.BombBoxBlast(this);
 	}
 
+	/// <summary>Burnt by the scorched floor: no longer matches or moves; a hit takes it.</summary>
 	public void BeScoreched()
 	{
 		ItemType = M_ItemType.Scoreched;
+		m_Color = M_ItemColor.Color_specail_Scoreched;
+		if (m_sprite != null) m_sprite.color = Color.black;
 	}
 
 	public bool IsCookieClownReadyFly()
@@ -97,8 +103,15 @@ public class ItemManager : MonoBehaviour {
 		return ItemType == M_ItemType.CookieClown && !isExploding;
 	}
 
+	/// <summary>Rises one cell; reaching its column's top line it is collected.</summary>
 	public void CookieClownFly()
 	{
 		SetItemLayer(100);
+		if (Y + 1 < LevelManager.Instance.ColumnTopLine[X]) return;
+		Common_Expand.delayCall(this, delegate {
+			M_GamePlay.Instance.ItemPool[X, Y] = null;
+			LevelManager.Instance.Collect(m_Color);
+			Explode(0);
+		}, 1.7f);
 	}
 }

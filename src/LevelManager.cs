@@ -7,7 +7,7 @@ using LitJson;
 /// <summary>
 /// The level's data (Resources/Levels/N.json), steps, score, stars and goals, and the end of the level.
 /// </summary>
-public class LevelManager : MonoBehaviour {
+public partial class LevelManager : MonoBehaviour {
 
 	public static LevelManager Instance;
 
@@ -115,6 +115,7 @@ public class LevelManager : MonoBehaviour {
 		isModBless = Flag(d, "bless");
 		isMod_MagicGrass = Flag(d, "magicGrass");
 		isMod_Scorched = Flag(d, "scorched");
+		LoadPieces(d);
 		if (d.ContainsKey("guidePos")) m_GuidePos = new Vector2((int)d["guidePos"][0], (int)d["guidePos"][1]);
 	}
 
@@ -202,12 +203,6 @@ public class LevelManager : MonoBehaviour {
 
 	#region Later parts: harvest, santa gift, grow, guide
 
-	public void StartPrepareHarvest()
-	{
-		isLevelEnd = true;
-		M_GamePlay.Instance.m_gameState = M_GameState.levelComplete;
-	}
-
 	public void SetHarvestRate()
 	{
 		m_Rate = 2f;
@@ -218,14 +213,13 @@ public class LevelManager : MonoBehaviour {
 		m_Rate = 1f;
 	}
 
-	/// <summary>Opened santa gifts give their items before play goes on.</summary>
+	/// <summary>Opened santa gifts close again and give their items (their CX_yuanjian event) before play goes on.</summary>
 	public bool TryDoPC()
 	{
 		if (m_SantaGifts.Count == 0) return false;
 		foreach (StoneManager gift in m_SantaGifts)
 			if (gift != null) gift.SantaGiftPCing();
 		m_SantaGifts.Clear();
-		Common_Expand.delayCall(this, PositiveCreate_SantaGift, 1.5f);
 		return true;
 	}
 
@@ -236,8 +230,7 @@ public class LevelManager : MonoBehaviour {
 
 	public void PositiveCreate_SantaGift()
 	{
-		if (M_GamePlay.Instance.m_gameState == M_GameState.justWait)
-			M_GamePlay.Instance.m_gameState = M_GameState.waitToPlay;
+		M_GamePlay.Instance.SantaGiftCreate();
 	}
 
 	/// <summary>The item prefab of the level's first goal colour, else of colour n.</summary>
@@ -247,21 +240,6 @@ public class LevelManager : MonoBehaviour {
 		foreach (Collections c in m_Collections)
 			if ((int)c >= 1 && (int)c <= items.Length) return items[(int)c - 1];
 		return items[Mathf.Clamp(n - 1, 0, items.Length - 1)];
-	}
-
-	public void StartGuide()
-	{
-		isGuiding = m_GuidePos != M_Functions.Pos_Unavailable;
-	}
-
-	/// <summary>While guiding only the guide cell may be touched; touching it ends the guide.</summary>
-	public bool CheckGuidePos(Vector3 worldPos)
-	{
-		M_GamePlay gp = M_GamePlay.Instance;
-		Vector3 local = worldPos - gp.transform.position;
-		bool isIn = Mathf.RoundToInt(local.x / gp.UnitScale) + 4 == (int)m_GuidePos.x && Mathf.RoundToInt(local.y / gp.UnitScale) + 4 == (int)m_GuidePos.y;
-		if (isIn) isGuiding = false;
-		return isIn;
 	}
 
 	#endregion

@@ -114,26 +114,15 @@ public partial class M_GamePlay {
 				M_SquareState up = m_leveManager.m_Upper[x, y];
 				sq.setState(up, m_leveManager.m_Lower[x, y]);
 				if (up == M_SquareState.Empty) sq.SetSquareCanPass();
-				int block = BlockIndex(up);
-				if (block >= 0 && block < m_Blocks.Length) {
-					GameObject stone = CreateItem(m_Blocks[block], x, y, CellPos(x, y));
-					stone.GetComponent<StoneManager>().SetStone(up, false);
-				}
+				CreateBlock(x, y, up, false);
 			}
 		}
+		CreatePieces();
+		InitBoss();
+		InitTools();
 		SkeletonAnimation loading = LoadingCanvas.transform.FindChild("Scaler").FindChild("Loading").GetComponent<SkeletonAnimation>();
 		yield return new WaitForSeconds(Common_Expand.getDuration(loading.state, "TC"));
 		isReadyToStart = true;
-	}
-
-	/// <summary>Which m_Blocks prefab stands on a floor of this state (-1: none).</summary>
-	static int BlockIndex(M_SquareState state)
-	{
-		switch (state) {
-		case M_SquareState.Block1: case M_SquareState.Block2: case M_SquareState.Block3: return 0;
-		case M_SquareState.Book1: case M_SquareState.Book2: case M_SquareState.Book3: return 1;
-		default: return -1;
-		}
 	}
 
 	/// <summary>Items on every floor: the level's fixed ones, the rest random with no match and at least one move.</summary>
@@ -146,7 +135,7 @@ public partial class M_GamePlay {
 			for (int y = 0; y < 9; y++) {
 				for (int x = 0; x < 9; x++) {
 					c[x, y] = 0;
-					if (FloorPool[x, y].isEmpty || ItemPool[x, y] != null) continue;
+					if (FloorPool[x, y].isEmpty || FloorPool[x, y].isBossPosition || FloorPool[x, y].isBlocked && !FloorPool[x, y].isLock || ItemPool[x, y] != null) continue;
 					int fixedColor = rows == null ? -1 : "GYBRVO".IndexOf(rows[y][x]);
 					if (fixedColor >= 0) {
 						c[x, y] = fixedColor + 1;
@@ -180,6 +169,7 @@ public partial class M_GamePlay {
 		if (m_leveManager.getSteps() < 1) return;
 		Vector3 local = m_transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 		if (Input.GetMouseButtonDown(0)) {
+			if (m_leveManager.isGuiding && !m_leveManager.CheckGuidePos(m_transform.TransformPoint(local))) return;
 			stopHintAnimation();
 			isReadyToHint = false;
 			int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
@@ -287,6 +277,7 @@ public partial class M_GamePlay {
 		isCookieClownFlyChecked = false;
 		isPearlCloseChecked = false;
 		isNewTurnMagic = true;
+		IsBossBeenHurt = false;
 	}
 
 	#endregion
@@ -309,6 +300,10 @@ public partial class M_GamePlay {
 			isMarchSucces = false;
 			isReadyToEvaluateCombos = true;
 			soundCombo = 0;
+			if (isHarvest) {
+				HarvestStep();
+				return;
+			}
 			if (m_leveManager.IsGoalDone())
 				m_leveManager.EndLevel("Level complete", true);
 			m_gameState = M_GameState.waitToPlay;
@@ -336,6 +331,7 @@ public partial class M_GamePlay {
 		M_ItemColor[] colors = new M_ItemColor[marches.Count];
 		for (int k = 0; k < marches.Count; k++) colors[k] = Im((int)marches[k].Cells[0].x, (int)marches[k].Cells[0].y).m_Color;
 		ExplodeCells(cells, null);
+		MatchHits(marches, colors);
 		for (int k = 0; k < marches.Count; k++) {
 			MarchManager.March m = marches[k];
 			if (m.Special == M_ItemType.Normal) continue;
@@ -413,15 +409,17 @@ public partial class M_GamePlay {
 		Vector2 center = seeds.Count > 0 ? seeds[0] : Vector2.zero;
 		foreach (Vector2 p in order)
 			ExplodeItem((int)p.x, (int)p.y, 0.02f * Vector2.Distance(p, center));
+		HitBlocks(done);
 	}
 
 	/// <summary>Takes the item off the board: score, goal, explosion.</summary>
 	void ExplodeItem(int x, int y, float delay)
 	{
 		ItemManager im = Im(x, y);
-		if (im == null || im.isExploding) return;
+		if (im == null || im.isExploding || ItemHit(x, y, im)) return;
 		ItemPool[x, y] = null;
 		m_ExploedItems.Add(new Vector2(x, y));
+		HitBoss(x, y);
 		m_leveManager.AddScore(ItemScore * Mathf.Max(1, soundCombo));
 		m_leveManager.Collect(im.m_Color);
 		im.Explode(delay);
@@ -569,6 +567,7 @@ public partial class M_GamePlay {
 	public void DropItemDown2(GameObject item, Vector3[] path, int slot)
 	{
 		flyItems.Add(item);
+		PoolAt(item, path[path.Length - 1]);
 		StartCoroutine(DropAlong(item, path, Mathf.Clamp(slot, 0, DropSpeeds.Length - 1)));
 	}
 
@@ -717,52 +716,12 @@ public partial class M_GamePlay {
 
 	#region Tools, blockers, popups (their issues fill these in)
 
-	/// <summary>A tap on the board while a tool is armed: the tool plays over the tapped item.</summary>
-	public void ClickUp(GameObject go)
-	{
-		if (m_gameState != M_GameState.useTools) return;
-		m_toolTarget = go;
-		m_toolTargetPos = m_transform.InverseTransformPoint(go.transform.position);
-		m_gameState = M_GameState.waitToolLaunch;
-		GameObject tool = Instantiate(m_Tool, go.transform.position, Quaternion.identity) as GameObject;
-		m_Tool_Anim = tool.GetComponent<ToolAnimation>();
-	}
-
-	/// <summary>The tool strikes: the tapped item goes and the board refills.</summary>
-	public void LaunchTool()
-	{
-		ExplodeItemAt(Mathf.RoundToInt(m_toolTargetPos.x / UnitScale) + 4, Mathf.RoundToInt(m_toolTargetPos.y / UnitScale) + 4);
-		isToolMarch = true;
-		m_gameState = M_GameState.waitToCreateNew;
-		waitTime = 0.1f;
-	}
-
-	public void stopEchangeHand(bool isCancel)
-	{
-		if (m_Tool_Anim != null && isCancel) m_Tool_Anim.StopExchangeHand();
-		if (!isCancel) {
-			m_gameState = M_GameState.waitToCheck;
-			waitTime = 0.3f;
-		}
-	}
-
 	/// <summary>The ice cream's blast takes the items next to it.</summary>
 	public void IceCreamBlast(Transform iceCream)
 	{
 		Vector3 local = m_transform.InverseTransformPoint(iceCream.position);
 		int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
 		ExplodeCells(new List<Vector2> { new Vector2(x + 1, y), new Vector2(x - 1, y), new Vector2(x, y + 1), new Vector2(x, y - 1) }, null);
-	}
-
-	public void StartPopupVictory()
-	{
-		m_gameState = M_GameState.levelComplete;
-		Instantiate(m_PopupCanvas_Victory, Vector2.zero, Quaternion.identity);
-	}
-
-	public void OpenPopupStart()
-	{
-		Instantiate(m_PopupCanvas_Start, Vector2.zero, Quaternion.identity);
 	}
 
 	#endregion

@@ -19,16 +19,10 @@ public class MoveEffectManager : MonoBehaviour {
 		LevelManager.Instance.Collect(M_ItemColor.Color_PearlShell);
 	}
 
-	/// <summary>The hen picks an ordinary item's cell to lay its egg on.</summary>
+	/// <summary>The hen lays its egg and picks an ordinary item's cell to land on.</summary>
 	public void HensBearEgg(StoneManager hen)
 	{
-		M_GamePlay gp = M_GamePlay.Instance;
-		List<ItemManager> items = new List<ItemManager>();
-		foreach (GameObject go in gp.ItemPool)
-			if (go != null && go.GetComponent<ItemManager>().ItemType == M_ItemType.Normal) items.Add(go.GetComponent<ItemManager>());
-		if (items.Count == 0) return;
-		ItemManager im = items[Random.Range(0, items.Count)];
-		hen.SetEggBearPos(new Vector2((im.X - 4) * gp.UnitScale, (im.Y - 4) * gp.UnitScale));
+		hen.SetEggBearPos(M_GamePlay.Instance.HenTakeOff(hen));
 	}
 
 	public void HenFlyEffect(StoneManager hen, Vector2 pos)
@@ -39,9 +33,7 @@ public class MoveEffectManager : MonoBehaviour {
 	/// <summary>The item under the landed hen goes.</summary>
 	public void HenLandDestroy(StoneManager hen)
 	{
-		M_GamePlay gp = M_GamePlay.Instance;
-		Vector3 local = hen.transform.position - gp.transform.position;
-		gp.ExplodeItemAt(Mathf.RoundToInt(local.x / gp.UnitScale) + 4, Mathf.RoundToInt(local.y / gp.UnitScale) + 4);
+		M_GamePlay.Instance.HenLand(hen);
 	}
 
 	public void MagicGrassAddPower(GameObject item)

@@ -44,6 +44,8 @@ public class PopupManager : MonoBehaviour
     public void InitLevel(int level)
     {
         m_level = level;
+        // The Next request from the victory popup is spent once a start popup opens.
+        M_GameData.setTurnNextLevel(false);
         Text_Level.text = LanguageManager.GetInstance().GetGameText(LanguageText.Goals_Level) + " " + level;
         Text_Goals.text = goalsText(level);
     }

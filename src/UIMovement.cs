@@ -34,18 +34,11 @@ public class UIMovement {
 		DOTween.To(() => k, x => {
 			k = x;
 			if (t)
-				set(t, grp, scale, isIn ? outBack(x) : 1f - x);
-		}, 1f, time).SetEase(isIn ? Ease.Linear : Ease.InQuad).OnComplete(() => {
+				set(t, grp, scale, isIn ? x : 1f - x);
+		}, 1f, time).SetEase(isIn ? Ease.OutBack : Ease.InQuad).OnComplete(() => {
 			if (!isIn && t)
 				Object.Destroy((t.parent != null ? t.parent : t).gameObject);
 		});
-	}
-
-	// back-out curve: passes 1 by about 10% and settles on it
-	static float outBack(float x) {
-		const float s = 1.70158f;
-		x -= 1f;
-		return x * x * ((s + 1f) * x + s) + 1f;
 	}
 
 	static void set(Transform t, CanvasGroup grp, Vector3 scale, float v) {

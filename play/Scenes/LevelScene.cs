@@ -24,17 +24,14 @@ public static class LevelScene
 		for (int i = 0; i < Colors.Length; i++) gp.m_MultyItems[i] = Item("Item_" + Colors[i], M_ItemType.Normal, (M_ItemColor)(i + 1));
 		gp.m_SpecialItems = new GameObject[Specials.Length];
 		for (int i = 0; i < Specials.Length; i++) gp.m_SpecialItems[i] = Item("Special_" + Specials[i], Specials[i], M_ItemColor.Color_Null);
-		gp.m_Blocks = new[] { Stone(), Book() };
+		gp.m_Blocks = LevelBlocks.With(Stone(), Book());
 		gp.m_lightning = Plain("Lightning");
 		gp.m_LightningHarvest = Plain("LightningHarvest");
 		gp.m_Tool = Tool();
 		gp.m_Flag = Plain("Flag");
-		gp.m_PopupCanvas_Victory = Popup("PopupCanvas_Victory");
-		gp.m_PopupCanvas_Fail = Popup("PopupCanvas_Fail");
 		gp.m_PopupCanvas_Start = MapScene.StartPopup();
-		gp.BuyMoves = Popup("BuyMoves");
 		gp.LoadingCanvas = Prefabs.LoadingCanvas;
-		global::Build.Set(gp, "m_harvestFx", Plain("HarvestFx"));
+		EndParts.Level(gp);
 		global::Build.Set(gp, "Prefab_ItemMachine", Plain("ItemMachine"));
 		global::Build.Set(gp, "background", bg.transform);
 		AnimationCurve line = AnimationCurve.Linear(0, 0, 1, 1);
@@ -49,6 +46,7 @@ public static class LevelScene
 
 		GameObject head = Prefabs.Canvas("HeadCanvas");
 		Transform scaler = head.transform.FindChild("Scaler");
+		BossParts.Build(gp, scaler);
 		UIHeadManager ui = head.AddComponent<UIHeadManager>();
 		global::Build.Set(ui, "m_LevelText", global::Build.Text("Text_Level", scaler, ""));
 		global::Build.Set(ui, "m_ScoreText", global::Build.Text("Text_Score", scaler, ""));
@@ -60,6 +58,7 @@ public static class LevelScene
 
 		LevelManager lm = global::Build.Obj("LevelManager", null, typeof(LevelManager)).GetComponent<LevelManager>();
 		lm.m_UIHeadManager = ui;
+		ToolParts.Build(gp, lm, scaler);
 		lm.m_Hero = Engine.Prefab(null, delegate
 		{
 			SkeletonAnimation s = global::Build.Skeleton("Hero", null, "LevelHero");
@@ -80,11 +79,6 @@ public static class LevelScene
 	static GameObject Plain(string name)
 	{
 		return Engine.Prefab(null, delegate { return global::Build.Sprite(name, null).gameObject; });
-	}
-
-	static GameObject Popup(string name)
-	{
-		return Engine.Prefab(null, delegate { return Prefabs.Canvas(name); });
 	}
 
 	static GameObject Floor(string name)

@@ -273,8 +273,7 @@ namespace UnityEngine
 			Resources.placeholders.Clear();
 			PlayerPrefs.DeleteAll();
 			Errors.Clear();
-			frame = assetMode = 0;
-			now = 0;
+			assetMode = 0;
 			loadIndex = downFrame = upFrame = -1;
 			loadOp = null;
 			building = mouseDown = false;

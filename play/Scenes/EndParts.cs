@@ -1,0 +1,122 @@
+// The end-of-level prefabs as the game's prefab files hold them (victory, fail, buy-moves, challenge victory, harvest
+// hero), with blank art, and the scene objects that start a challenge (map) or leave a level (level).
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using B = Build;
+
+public static class EndParts
+{
+	public static void Level(M_GamePlay gp)
+	{
+		gp.m_PopupCanvas_Victory = Asset("Popup/Victory", Victory);
+		gp.m_PopupCanvas_Victory_Challenge = Asset("Popup/VictoryChallenge", VictoryChallenge);
+		gp.m_PopupCanvas_Fail = Asset("Popup/Fail", Fail);
+		gp.BuyMoves = Asset("Popup/BuyMoves", delegate
+		{
+			GameObject root = Popup("BuyMoves", true);
+			Transform s = root.transform.Find("Scaler/Scaler");
+			B.Set(root.AddComponent<BuyMoves>(), "Text_Steps", B.Text("Text_Steps", B.Image("Button_Video", s).transform, ""));
+			return root;
+		});
+		B.Set(gp, "m_harvestFx", Asset("Level/HarvestHero", delegate
+		{
+			SkeletonAnimation hero = B.Skeleton("HarvestHero", null, "Harvest");
+			hero.AnimationName = "ruchang";
+			Hero_HarvestManager h = hero.gameObject.AddComponent<Hero_HarvestManager>();
+			B.Set(h, "m_animation", hero);
+			B.Set(h, "_lightAni", B.Skeleton("Light", hero.transform, "Harvest"));
+			B.Sprite("Curtain", hero.transform).color = new Color(0, 0, 0, 0.6f);
+			return hero.gameObject;
+		}));
+		B.Obj("ExitLevelManager", null, typeof(ExitLevelManager));
+	}
+
+	public static void Map()
+	{
+		B.Obj("ChallengeManager", null, typeof(ChallengeManager));
+	}
+
+	static GameObject Victory()
+	{
+		GameObject root = Popup("PopupCanvas_Victory", true);
+		Transform s = root.transform.Find("Scaler/Scaler"), bg = B.Image("Background_Level", s).transform;
+		Stars(bg);
+		PopupManager_Victory p = root.AddComponent<PopupManager_Victory>();
+		B.Set(p, "Text_Level", B.Text("Text_Level", bg, ""));
+		GameObject next = B.Image("Button_Next", s).gameObject;
+		B.Set(p, "_btnNext", next);
+		B.Set(p, "Text_Next", B.Text("Text_Next", next.transform, ""));
+		B.Set(p, "_btnReplay", B.Image("Button_Replay", s).gameObject);
+		B.Set(p, "_btnClose", s.FindChild("Button_Close").gameObject);
+		SkeletonAnimation hero = B.Skeleton("Hero", s, "Victory"), gift = B.Skeleton("GiftBox", s, "Victory");
+		hero.AnimationName = "RC";
+		B.Set(p, "_skHero", hero);
+		B.Set(p, "_heroRender", hero.GetComponent<MeshRenderer>());
+		B.Set(p, "_skGiftBox", gift);
+		gift.gameObject.SetActive(false);
+		B.Set(p, "_curtain", B.Image("Curtain", s));
+		B.Set(p, "_sndVictory", Resources.Load<AudioClip>("Sounds/Victory"));
+		B.Set(p, "_starScale", Vector3.one);
+		return root;
+	}
+
+	static GameObject VictoryChallenge()
+	{
+		GameObject root = Popup("PopupCanvas_Victory_Challenge", false);
+		Transform bg = B.Image("Background_Level", root.transform.Find("Scaler/Scaler")).transform;
+		B.Image("OK", bg);
+		Stars(bg);
+		Transform score = B.UI("Score", bg).transform;
+		B.Text("Text_Level", score, "");
+		B.Text("Text_ScoreCount", score, "");
+		B.Skeleton("Victory_Anim", bg, "VictoryChallenge").AnimationName = "SL_RC";
+		B.Skeleton("Victory_Anim_Out", bg, "VictoryChallenge").AnimationName = "SL_TZ";
+		root.AddComponent<PopupManager_Victory_Challenge>();
+		Level_ChallengeManager l = root.AddComponent<Level_ChallengeManager>();
+		Transform winner = B.Image("Winner", bg).transform;
+		B.Set(l, "_winner", winner);
+		B.Set(l, "_textLevel", B.Text("Text_Winner", winner, ""));
+		return root;
+	}
+
+	static GameObject Fail()
+	{
+		GameObject root = Popup("PopupCanvas_Fail", true);
+		Transform bg = B.Image("Background_Level", root.transform.Find("Scaler/Scaler")).transform;
+		PopupManager_Fail p = root.AddComponent<PopupManager_Fail>();
+		p.m_GetMovesPopup = MapScene.GetMorePopup();
+		B.Set(p, "Text_TryAgain", B.Text("Text_TryAgain", B.Image("TryAgain", bg).transform, ""));
+		B.Set(p, "Text_Describe", B.Text("Text_Describe", bg, ""));
+		B.Set(p, "Text_Level", B.Text("Text_Level", bg, ""));
+		Transform heart = B.Image("Heart", bg).transform;
+		B.Set(p, "Go_Heart", heart.gameObject);
+		B.Set(p, "Go_Text", B.UI("Text", heart).gameObject);
+		GameObject free = B.Image("Free", heart).gameObject;
+		free.SetActive(false);
+		B.Set(p, "Go_Free", free);
+		return root;
+	}
+
+	static void Stars(Transform bg)
+	{
+		Transform stars = B.UI("Stars_lighting", bg).transform;
+		for (int i = 1; i <= 3; i++) B.Image("Star" + i, stars);
+	}
+
+	/// <summary>A popup canvas: Scaler (CanvasGroup) / Scaler [/ Button_Close].</summary>
+	static GameObject Popup(string name, bool close)
+	{
+		GameObject root = Prefabs.Canvas(name);
+		Transform outer = root.transform.FindChild("Scaler");
+		outer.gameObject.AddComponent<CanvasGroup>();
+		Transform inner = B.UI("Scaler", outer).transform;
+		if (close) B.Image("Button_Close", inner);
+		return root;
+	}
+
+	static GameObject Asset(string path, Func<GameObject> build)
+	{
+		return Resources.Load<GameObject>(path) ?? Engine.Prefab(path, build);
+	}
+}
