@@ -11,12 +11,6 @@ public class BlockerTests : Session
 	static int Goal(int i) { return LevelManager.Instance.m_CollectCounts[i]; }
 	static int Steps { get { return LevelManager.Instance.getSteps(); } }
 
-	string Level(int n)
-	{
-		UnityEngine.Random.InitState(5);
-		return Run("wait 4", "click level_" + n, "wait 1", "click Play", "wait 6");
-	}
-
 	// Each level's first move: 5,2 <-> 5,3 matches row 3, columns 3..5, right under the blocker(s) at (3..5, 4).
 	string Match() { return Run("swap 5 2 5 3") + Settle(); }
 

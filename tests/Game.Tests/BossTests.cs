@@ -8,10 +8,6 @@ public class BossTests : Session
 	static M_GamePlay G { get { return M_GamePlay.Instance; } }
 	static BossManager Boss { get { return LevelManager.Instance.m_bossManager; } }
 
-	string Start(int level)
-	{
-		return Run("wait 4", "click level_" + level, "wait 1", "click Play", "wait 6");
-	}
 
 	static int Blood()
 	{
@@ -58,7 +54,7 @@ public class BossTests : Session
 	[Fact]
 	public void BossLevelIsWonByHurtingTheBossToDeath()
 	{
-		string o = Start(30);
+		string o = Level(30);
 		Assert.Equal("ZJ_1", Boss.GetComponent<SkeletonAnimation>().skeleton.Skin);
 		Assert.True(G.FloorPool[4, 8].isBossPosition && G.FloorPool[4, 6].isBossHurtPosition && !G.FloorPool[2, 6].isBossHurtPosition);
 		Assert.Equal(4, Blood());
@@ -82,7 +78,7 @@ public class BossTests : Session
 	[Fact]
 	public void HitsAwayFromTheBossMissAndASecondHitInAMoveIsBlocked()
 	{
-		Start(30);
+		Level(30);
 		G.ExplodeItemAt(0, 0);
 		G.ExplodeItemAt(4, 6);
 		G.ExplodeItemAt(2, 8);
@@ -98,7 +94,7 @@ public class BossTests : Session
 	[Fact]
 	public void StoneSkillOnItsSkillPipThenThePipFillsAgainPlain()
 	{
-		Start(29);
+		Level(29);
 		BloodManager pip = G.m_Bloods[2];
 		Assert.True(pip.GetComponent<Image>().enabled && !G.m_Bloods[1].GetComponent<Image>().enabled);
 		G.ExplodeItemAt(4, 5);
@@ -117,7 +113,7 @@ public class BossTests : Session
 	[Fact]
 	public void SkinFollowsTheMapWithFiveAndSixSwappedAndMapEightTurnsInItsFog()
 	{
-		Start(30);
+		Level(30);
 		GameObject boss = Boss.gameObject;
 		string skins = "";
 		foreach (int map in new[] { 2, 5, 6, 8 })

@@ -6,10 +6,6 @@ public class EndTests : Session
 {
 	static M_GamePlay G { get { return M_GamePlay.Instance; } }
 
-	string Start(int level)
-	{
-		return Run("wait 4", "click level_" + level, "wait 1", "click Play", "wait 6");
-	}
 
 	// Plays the board's first move whenever play waits for one, until done (at most 100 s).
 	string Play(System.Func<bool> done)
@@ -60,7 +56,7 @@ public class EndTests : Session
 	public void WinHarvestsTheStepsLeftAndTheMapOpensTheNextLevel()
 	{
 		PlayerPrefs.SetInt("LastLevel", 2);
-		Start(2);
+		Level(2);
 		string o = Win();
 		Assert.True(LevelManager.Instance.getSteps() > 0, o);
 		o += Harvest() + Run("show");
@@ -81,7 +77,7 @@ public class EndTests : Session
 	[Fact]
 	public void LoseReviveLoseAgainAndRetry()
 	{
-		Start(3);
+		Level(3);
 		string o = Lose();
 		Assert.Contains("Game Over!", o);
 		Assert.Contains("BuyMoves(Clone)", o);
@@ -118,7 +114,7 @@ public class EndTests : Session
 	[Fact]
 	public void ExitLevelGoesToTheMap()
 	{
-		Start(1);
+		Level(1);
 		Loading(M_LoadingSence.LoadingExitLevel, "ExitLevelManager");
 		Assert.Contains("scene: MapSence loaded", Run("wait 4"));
 	}
@@ -130,7 +126,7 @@ public class EndTests : Session
 		PlayerPrefs.SetInt("LevelStar2", 3);
 		PlayerPrefs.SetInt("Score2", 999999);
 		Vals._playTimes = 2;
-		Start(2);
+		Level(2);
 		Win();
 		string o = Harvest() + Run("pref LevelStar2", "pref Score2", "pref LastLevel", "click Button_Close", "wait 4");
 		Assert.Contains("LevelStar2 = 3", o);
@@ -144,7 +140,7 @@ public class EndTests : Session
 	public void RevivesRunOutAndRetryNeedsALife()
 	{
 		PlayerPrefs.SetInt("LoseTime3", 4);
-		Start(3);
+		Level(3);
 		Assert.False(Build.Get<bool>(G, "isCreazyCrashMod"));
 		Lose();
 		Run("click Button_Video");

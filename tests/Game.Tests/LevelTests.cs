@@ -17,9 +17,7 @@ public class LevelTests : Session
 	{
 		Assert.Empty(Engine.Errors);
 		Host.Start(true);
-		Run("wait 4", "click level_" + level, "wait 1");
-		UnityEngine.Random.InitState(level);
-		return Run("click Play", "wait 6");
+		return Level(level);
 	}
 
 	// The program's board tokens, row 8 first; Rows: one letter a cell

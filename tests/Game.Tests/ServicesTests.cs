@@ -18,7 +18,6 @@ public abstract class Parts : Session
 	protected static Spine.AnimationState Anim(GameObject go) { return go.GetComponentInChildren<SkeletonAnimation>().state; }
 
 	/// <summary>Map -> level 2's start popup -> Play -> the level.</summary>
-	protected void Level() { Run("wait 4", "click level_2", "wait 1", "click Play", "wait 6"); }
 }
 
 public class ServicesTests : Parts
@@ -110,7 +109,7 @@ public class ServicesTests : Parts
 	public void LoadingFromMap_ClearsChallengeMode()
 	{
 		M_GameData.isChallengeMod = true;
-		Level();
+		Level(2);
 		Assert.Equal("LevelSence", Engine.SceneName);
 		Assert.False(M_GameData.isChallengeMod);
 	}
@@ -118,7 +117,7 @@ public class ServicesTests : Parts
 	[Fact]
 	public void ScoreManager_BestScoresAndStarPrefabs()
 	{
-		Level();
+		Level(2);
 		ScoreManager sm = ScoreManager.Instance;
 		sm.SetScore(2, 1234);
 		Assert.Contains("Score2 = 1234", Run("pref Score2"));
@@ -133,7 +132,7 @@ public class ServicesTests : Parts
 	[Fact]
 	public void Combos_RatingFrom15_BigRatingFrom20()
 	{
-		Level();
+		Level(2);
 		ScoreManager sm = ScoreManager.Instance;
 		foreach (var (n, type) in new[] { (14, 0), (15, 1), (19, 1), (20, 2) })
 		{

@@ -15,6 +15,14 @@ public abstract class Session
 		Host.Start(testMode);
 	}
 
+	/// <summary>From the map, plays level n; refills are seeded after the map, which seeds from the clock.</summary>
+	protected string Level(int n, float wait = 6)
+	{
+		string o = Run("wait 4", "click level_" + n, "wait 1");
+		UnityEngine.Random.InitState(n);
+		return o + Run("click Play", "wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+	}
+
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	protected string Run(params string[] commands)
 	{

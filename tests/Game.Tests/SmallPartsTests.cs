@@ -27,7 +27,7 @@ public class SmallPartsTests : Parts
 	[Fact]
 	public void EvaluateAnim_RatingVictoryLoopAndMapStar()
 	{
-		Level();
+		Level(2);
 		ScoreManager sm = ScoreManager.Instance;
 		EvaluateAnim rating = sm.LightingAUIStar(Vector2.zero, Quaternion.identity).GetComponent<EvaluateAnim>();
 		rating.setEvaluate(3);

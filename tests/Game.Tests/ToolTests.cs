@@ -6,7 +6,6 @@ using Xunit;
 public class ToolTests : Session
 {
 
-	void Level(int n, float wait = 7) { Run("wait 4", "click level_" + n, "wait 1", "click Play", "wait " + wait); }
 
 	/// <summary>The board as Host.Board() shows it: [x, y] tokens.</summary>
 	static string[,] Board()
