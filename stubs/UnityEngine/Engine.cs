@@ -261,6 +261,7 @@ namespace UnityEngine
 					try { call((T)(object)c); } catch (Exception x) { Fail(x); }
 		}
 
+		/// <summary>Drops every object, scene, asset and saved value; the clock runs on, as game statics keep times from it.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
