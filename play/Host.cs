@@ -117,9 +117,7 @@ public static class Host
 	{
 		if (!PlayerPrefs.HasKey(key)) return "(none)";
 		string s = PlayerPrefs.GetString(key, "\0");
-		if (s != "\0") return s;
-		float f = PlayerPrefs.GetFloat(key, float.NaN);
-		return float.IsNaN(f) ? PlayerPrefs.GetInt(key, 0).ToString() : f.ToString(Inv);
+		return s != "\0" ? s : PlayerPrefs.GetInt(key, 0).ToString();
 	}
 
 	static void Show()
@@ -161,8 +159,7 @@ public static class Host
 		if (item == null) return ("." + mark).PadRight(2);
 		ItemManager im = item.GetComponent<ItemManager>();
 		string colour = "." ;
-		if (im != null && im.m_Color >= M_ItemColor.Color_G && im.m_Color <= M_ItemColor.Color_V) colour = im.m_Color.ToString().Substring(6);
-		else if (im != null && (int)im.m_Color == 6) colour = "O";
+		if (im != null && im.m_Color >= M_ItemColor.Color_G && im.m_Color <= M_ItemColor.Color_O) colour = im.m_Color.ToString().Substring(6);
 		string type = im == null ? "?" : Special(im.ItemType);
 		return (colour + type + mark).PadRight(2);
 	}

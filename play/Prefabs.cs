@@ -1,12 +1,10 @@
 // The start program's shared prefabs and scene parts, as the game's prefab files would hold them (blank art).
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class Prefabs
 {
 	public static GameObject LoadingCanvas;
-	public static GameObject GameToast;
 
 	public static void Register()
 	{
@@ -22,7 +20,7 @@ public static class Prefabs
 			Build.Set(m, "_imgLoadingShadow", Build.Image("Img_LoadingShadow", scaler));
 			return root;
 		});
-		GameToast = Engine.Prefab("Pool/" + PoolType.GameToast, delegate
+		Engine.Prefab("Pool/" + PoolType.GameToast, delegate
 		{
 			GameObject root = Canvas("GameToast");
 			Transform scaler = root.transform.FindChild("Scaler");
@@ -45,6 +43,17 @@ public static class Prefabs
 	{
 		GameObject root = Build.UI(name, null, typeof(Canvas), typeof(CanvasAdjust));
 		Build.UI("Scaler", root.transform);
+		return root;
+	}
+
+	/// <summary>A popup canvas: Scaler (CanvasGroup) / Scaler [/ Button_Close].</summary>
+	public static GameObject Popup(string name, bool close)
+	{
+		GameObject root = Canvas(name);
+		Transform outer = root.transform.FindChild("Scaler");
+		outer.gameObject.AddComponent<CanvasGroup>();
+		Transform inner = Build.UI("Scaler", outer).transform;
+		if (close) Build.Image("Button_Close", inner);
 		return root;
 	}
 

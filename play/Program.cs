@@ -1,12 +1,10 @@
 // The start program: the engine host. Commands on stdin, one per line (see README.md).
 using System;
-using UnityEngine;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Engine.Out = Console.Out;
 		Host.Start(Array.IndexOf(args, "--test-mode") >= 0);
 		string line;
 		while ((line = Console.ReadLine()) != null && Host.Execute(line)) { }

@@ -100,7 +100,6 @@ public partial class LevelManager : MonoBehaviour {
 			ColumnTopLine[x] = -1;
 			for (int y = 0; y < 9; y++)
 				if (m_Upper[x, y] != M_SquareState.Empty) ColumnTopLine[x] = y;
-			if (d.ContainsKey("top")) ColumnTopLine[x] = (int)d["top"][x];
 		}
 		m_ItemRows = null;
 		if (d.ContainsKey("items")) {
@@ -151,17 +150,16 @@ public partial class LevelManager : MonoBehaviour {
 		RefreshHead();
 	}
 
-	/// <summary>Counts an exploded item against the goals; true when it was one.</summary>
-	public bool Collect(M_ItemColor color)
+	/// <summary>Counts an exploded item against the goals.</summary>
+	public void Collect(M_ItemColor color)
 	{
 		for (int i = 0; i < m_Collections.Length; i++) {
 			if ((int)m_Collections[i] == (int)color && m_CollectCounts[i] > 0) {
 				m_CollectCounts[i]--;
 				RefreshHead();
-				return true;
+				return;
 			}
 		}
-		return false;
 	}
 
 	/// <summary>Collect and boss levels end as soon as their goal is met; score levels when the steps run out.</summary>

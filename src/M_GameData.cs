@@ -94,7 +94,7 @@ public static class M_GameData {
 	/// <summary>Losses on the level being played.</summary>
 	public static int GetLevelLoseTime() { return PlayerPrefs.GetInt(kLoseTime + getMapLevel(), 0); }
 
-	/// <summary>True the first time it is asked for a level: the guide shows once.</summary>
+	/// <summary>False the first time it is asked for a level: the guide shows once.</summary>
 	public static bool isGuideOpened(int level) {
 		bool opened = getBool(kGuide + level, false);
 		setBool(kGuide + level, true);
@@ -163,8 +163,6 @@ public static class M_GameData {
 		int heart = getHeart();
 		if (heart <= 0)
 			return;
-		if (heart >= M_Functions.MaxHeartCount)
-			setTicks(kHeartTime, DateTime.Now.Ticks);
 		PlayerPrefs.SetInt(kHeart, heart - 1);
 	}
 

@@ -44,7 +44,7 @@ public partial class M_GamePlay {
 			else CookieClowns.Add(im);
 		}
 		foreach (Vector2 p in m_leveManager.m_GrowCells) FloorPool[(int)p.x, (int)p.y].setModGrow();
-		if (m_leveManager.m_GrowCells.Count > 0) M_GameData.isModGrow = true;
+		M_GameData.isModGrow = m_leveManager.m_GrowCells.Count > 0;
 	}
 
 	/// <summary>A match: its floors shine (the multy shine where it makes a special) and the blocks next to it take a hit.</summary>
@@ -158,7 +158,8 @@ public partial class M_GamePlay {
 	/// <summary>An item dropped to a cell the pool does not hold yet (a cookie clown's place) takes it.</summary>
 	void PoolAt(GameObject item, Vector3 pos)
 	{
-		int x = Mathf.RoundToInt(pos.x / UnitScale) + 4, y = Mathf.RoundToInt(pos.y / UnitScale) + 4;
+		int x, y;
+		CellOf(pos, out x, out y);
 		if (!InBoard(x, y) || ItemPool[x, y] != null) return;
 		ItemPool[x, y] = item;
 		item.GetComponent<ItemManager>().X = x;
@@ -168,10 +169,7 @@ public partial class M_GamePlay {
 	/// <summary>The santa gift's drop (its CX_yuanjian event): a striped item in place of an ordinary one; then the board is checked.</summary>
 	public void SantaGiftCreate()
 	{
-		List<Vector2> cells = new List<Vector2>();
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				if (IsMovable(x, y) && Im(x, y).ItemType == M_ItemType.Normal) cells.Add(new Vector2(x, y));
+		List<Vector2> cells = NormalCells();
 		if (cells.Count > 0) {
 			Vector2 p = cells[Random.Range(0, cells.Count)];
 			int px = (int)p.x, py = (int)p.y;
@@ -190,17 +188,15 @@ public partial class M_GamePlay {
 	public Vector2 HenTakeOff(StoneManager hen)
 	{
 		ItemManager im = hen.m_itemManager;
-		List<ItemManager> items = new List<ItemManager>();
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				if (IsMovable(x, y) && Im(x, y).ItemType == M_ItemType.Normal) items.Add(Im(x, y));
-		if (items.Count == 0) return CellPos(im.X, im.Y);
-		ItemManager prey = items[Random.Range(0, items.Count)];
+		List<Vector2> cells = NormalCells();
+		if (cells.Count == 0) return CellPos(im.X, im.Y);
+		Vector2 p = cells[Random.Range(0, cells.Count)];
+		ItemManager prey = Im((int)p.x, (int)p.y);
 		FloorPool[im.X, im.Y].setState_Upper(M_SquareState.Normal);
 		ItemPool[im.X, im.Y] = null;
-		CreateColorItem(Random.Range(1, Mathf.Clamp(m_leveManager.m_ColorCount, 3, m_MultyItems.Length) + 1), im.X, im.Y, CellPos(im.X, im.Y)).GetComponent<ItemManager>().Punch(1);
-		im.X = prey.X;
-		im.Y = prey.Y;
+		CreateColorItem(RandomColor(), im.X, im.Y, CellPos(im.X, im.Y)).GetComponent<ItemManager>().Punch(1);
+		im.X = (int)p.x;
+		im.Y = (int)p.y;
 		ItemPool[im.X, im.Y] = hen.gameObject;
 		FloorPool[im.X, im.Y].setState_Upper(M_SquareState.Item_Hen);
 		HenPreys[hen] = prey.gameObject;
@@ -224,7 +220,6 @@ public partial class M_GamePlay {
 	public void BombBoxBlast(ItemManager box)
 	{
 		isBombing = true;
-		isDeadBombing = true;
 		Debug.Log("bomb box went off at " + box.X + "," + box.Y);
 		box.Explode(0);
 		Common_Expand.delayCall(this, delegate {

@@ -134,7 +134,7 @@ public partial class M_GamePlay {
 				int x = (int)p.x, y = (int)p.y;
 				Destroy(ItemPool[x, y]);
 				FloorPool[x, y].setState_Upper(M_SquareState.Block1);
-				CreateItem(m_Blocks[0], x, y, CellPos(x, y)).GetComponent<StoneManager>().SetStone(M_SquareState.Block1, false);
+				CreateBlock(x, y, M_SquareState.Block1, false);
 			}
 		}
 		this.delayCall(delegate {

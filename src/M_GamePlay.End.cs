@@ -12,7 +12,6 @@ public partial class M_GamePlay {
 	/// <summary>The goal is met: the harvest hero comes in; its yuanjian event starts the harvest.</summary>
 	public void PrepareHarvest()
 	{
-		HarvestOrigCount = m_leveManager.getSteps();
 		stopHintAnimation();
 		isReadyToHint = false;
 		m_harvestHero = (Instantiate(m_harvestFx, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<Hero_HarvestManager>();

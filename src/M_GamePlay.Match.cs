@@ -20,6 +20,12 @@ public partial class M_GamePlay {
 		return new Vector3((x - 4) * UnitScale, (y - 4) * UnitScale, 0);
 	}
 
+	void CellOf(Vector3 local, out int x, out int y)
+	{
+		x = Mathf.RoundToInt(local.x / UnitScale) + 4;
+		y = Mathf.RoundToInt(local.y / UnitScale) + 4;
+	}
+
 	bool InBoard(int x, int y)
 	{
 		return x >= 0 && y >= 0 && x < 9 && y < 9;
@@ -58,6 +64,21 @@ public partial class M_GamePlay {
 			for (int y = 0; y < 9; y++)
 				c[x, y] = ColorOf(Im(x, y));
 		return c;
+	}
+
+	//可移动的普通元件所在的格子
+	List<Vector2> NormalCells()
+	{
+		List<Vector2> cells = new List<Vector2>();
+		for (int x = 0; x < 9; x++)
+			for (int y = 0; y < 9; y++)
+				if (IsMovable(x, y) && Im(x, y).ItemType == M_ItemType.Normal) cells.Add(new Vector2(x, y));
+		return cells;
+	}
+
+	int RandomColor()
+	{
+		return Random.Range(1, Mathf.Clamp(m_leveManager.m_ColorCount, 3, m_MultyItems.Length) + 1);
 	}
 
 	GameObject CreateItem(GameObject prefab, int x, int y, Vector3 pos)
@@ -128,7 +149,6 @@ public partial class M_GamePlay {
 	/// <summary>Items on every floor: the level's fixed ones, the rest random with no match and at least one move.</summary>
 	void initItems()
 	{
-		int colors = Mathf.Clamp(m_leveManager.m_ColorCount, 3, m_MultyItems.Length);
 		string[] rows = m_leveManager.m_ItemRows;
 		int[,] c = new int[9, 9];
 		for (int tries = 0; tries < 100; tries++) {
@@ -142,7 +162,7 @@ public partial class M_GamePlay {
 						continue;
 					}
 					for (int pick = 0; pick < 20 && (c[x, y] == 0 || m_marchManager.MakesMatch(c, x, y)); pick++)
-						c[x, y] = Random.Range(1, colors + 1);
+						c[x, y] = RandomColor();
 				}
 			}
 			if (rows != null || FindMoves(c, null)) break;
@@ -172,7 +192,8 @@ public partial class M_GamePlay {
 			if (m_leveManager.isGuiding && !m_leveManager.CheckGuidePos(m_transform.TransformPoint(local))) return;
 			stopHintAnimation();
 			isReadyToHint = false;
-			int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
+			int x, y;
+			CellOf(local, out x, out y);
 			currentItem = InBoard(x, y) && IsMovable(x, y) ? ItemPool[x, y] : null;
 			currentPositionByIndex = new Vector2(x, y);
 			StartPos = local;
@@ -215,16 +236,12 @@ public partial class M_GamePlay {
 		ScoreManager.Instance.resetCombos();
 		int ax = (int)a.x, ay = (int)a.y, bx = (int)b.x, by = (int)b.y;
 		GameObject ga = ItemPool[ax, ay], gb = ItemPool[bx, by];
-		targetItem = gb;
 		currentPositionByIndex = a;
 		targetPositionByIndex = b;
 		yield return StartCoroutine(SwapMove(ga.transform, gb.transform, CellPos(ax, ay), CellPos(bx, by), false));
 		SetCell(ga, bx, by);
 		SetCell(gb, ax, ay);
 		ItemManager ia = ga.GetComponent<ItemManager>(), ib = gb.GetComponent<ItemManager>();
-		m_typeCur = ia.ItemType;
-		m_typeTar = ib.ItemType;
-		isExhangeSuccess = true;
 		if (ia.ItemType == M_ItemType.FiveMarch || ib.ItemType == M_ItemType.FiveMarch) {
 			FiveMarchSwap(ia.ItemType == M_ItemType.FiveMarch ? ia : ib, ia.ItemType == M_ItemType.FiveMarch ? ib : ia);
 		} else if (ia.IsSpecial && ib.IsSpecial) {
@@ -241,7 +258,6 @@ public partial class M_GamePlay {
 			waitTime = 0.1f;
 		} else {
 			//无消除，换回
-			isExhangeSuccess = false;
 			yield return StartCoroutine(SwapMove(ga.transform, gb.transform, CellPos(bx, by), CellPos(ax, ay), true));
 			SetCell(ga, ax, ay);
 			SetCell(gb, bx, by);
@@ -262,7 +278,6 @@ public partial class M_GamePlay {
 	void UseStep()
 	{
 		m_leveManager.UseStep();
-		isUseStep = true;
 		gameoverWaitTime = 0.5f;
 		CheckTags();
 	}
@@ -276,7 +291,6 @@ public partial class M_GamePlay {
 		isGrassGrow = true;
 		isCookieClownFlyChecked = false;
 		isPearlCloseChecked = false;
-		isNewTurnMagic = true;
 		IsBossBeenHurt = false;
 	}
 
@@ -286,18 +300,10 @@ public partial class M_GamePlay {
 
 	void checkMatch()
 	{
-		m_wholeMarch.Clear();
-		m_ItemPoint_FiveMarch.Clear();
-		m_ItemPoint_CrossMarch.Clear();
-		m_ItemPoint_FourMarchRow.Clear();
-		m_ItemPoint_FourMarchColumn.Clear();
-		m_ItemPoint_SquareMarch.Clear();
-		m_ItemPoint_All.Clear();
 		List<MarchManager.March> marches = m_marchManager.FindMarches(ColorGrid(), currentPositionByIndex, targetPositionByIndex);
 		currentPositionByIndex = targetPositionByIndex = M_Functions.Pos_Unavailable;
 		if (marches.Count == 0) {
 			//本轮结束
-			isMarchSucces = false;
 			isReadyToEvaluateCombos = true;
 			soundCombo = 0;
 			if (isHarvest) {
@@ -310,23 +316,11 @@ public partial class M_GamePlay {
 			waitTime = 0;
 			return;
 		}
-		isMarchSucces = true;
 		soundCombo++;
 		List<Vector2> cells = new List<Vector2>();
-		Dictionary<Vector2, MarchManager.March> creates = new Dictionary<Vector2, MarchManager.March>();
 		foreach (MarchManager.March m in marches) {
-			m_wholeMarch.Add(new ArrayList(m.Cells));
-			m_ItemPoint_All.AddRange(m.Cells);
 			cells.AddRange(m.Cells);
 			ScoreManager.Instance.addCombos();
-			switch (m.Special) {
-			case M_ItemType.FiveMarch: m_ItemPoint_FiveMarch.Add(m.SpecialPos); break;
-			case M_ItemType.CrossMarch: m_ItemPoint_CrossMarch.Add(m.SpecialPos); break;
-			case M_ItemType.FourMarch_Row: m_ItemPoint_FourMarchRow.Add(m.SpecialPos); break;
-			case M_ItemType.FourMarch_Column: m_ItemPoint_FourMarchColumn.Add(m.SpecialPos); break;
-			case M_ItemType.SquareMarch: m_ItemPoint_SquareMarch.Add(m.SpecialPos); break;
-			}
-			if (m.Special != M_ItemType.Normal) creates[m.SpecialPos] = m;
 		}
 		M_ItemColor[] colors = new M_ItemColor[marches.Count];
 		for (int k = 0; k < marches.Count; k++) colors[k] = Im((int)marches[k].Cells[0].x, (int)marches[k].Cells[0].y).m_Color;
@@ -418,7 +412,6 @@ public partial class M_GamePlay {
 		ItemManager im = Im(x, y);
 		if (im == null || im.isExploding || ItemHit(x, y, im)) return;
 		ItemPool[x, y] = null;
-		m_ExploedItems.Add(new Vector2(x, y));
 		HitBoss(x, y);
 		m_leveManager.AddScore(ItemScore * Mathf.Max(1, soundCombo));
 		m_leveManager.Collect(im.m_Color);
@@ -483,7 +476,6 @@ public partial class M_GamePlay {
 	IEnumerator doFiveMarchMultyExplosionList()
 	{
 		isInFiveMarchExplosion = false;
-		isFiveMarchMultyExplosion = true;
 		Vector3 from = m_FiveMarchMultyExploList.Count > 0 ? CellPos(((Vector2)m_FiveMarchMultyExploList[0]).x, ((Vector2)m_FiveMarchMultyExploList[0]).y) : Vector3.zero;
 		foreach (Vector2 p in m_FiveMarchMultyExploList.ToArray()) {
 			ItemManager im = Im((int)p.x, (int)p.y);
@@ -499,7 +491,6 @@ public partial class M_GamePlay {
 			yield return new WaitForSeconds(0.05f);
 		}
 		m_FiveMarchMultyExploList.Clear();
-		isFiveMarchMultyExplosion = false;
 		explosionCount--;
 	}
 
@@ -519,9 +510,8 @@ public partial class M_GamePlay {
 						while (sy <= m_leveManager.ColumnTopLine[x] && FloorPool[x, sy].isEmpty && FloorPool[x, sy].CanPass) sy++;
 						if (sy > m_leveManager.ColumnTopLine[x]) {
 							if (!apply) return true;
-							int color = Random.Range(1, Mathf.Clamp(m_leveManager.m_ColorCount, 3, m_MultyItems.Length) + 1);
 							Vector3 start = CellPos(x, m_leveManager.ColumnTopLine[x] + 1 + spawned[x]++);
-							GameObject go = CreateColorItem(color, x, y, start);
+							GameObject go = CreateColorItem(RandomColor(), x, y, start);
 							paths[go] = new List<Vector3> { CellPos(x, y) };
 							return true;
 						}
@@ -552,7 +542,6 @@ public partial class M_GamePlay {
 		dropWave = dropWave % (DropSpeeds.Length - 1) + 1;
 		DropSpeedIndex = dropWave;
 		DropSpeeds[dropWave] = minDropSpeed;
-		LastSpeedChangeTime = Time.time;
 		Dictionary<GameObject, List<Vector3>> paths = new Dictionary<GameObject, List<Vector3>>();
 		int[] spawned = new int[9];
 		while (RefillStep(true, paths, spawned)) { }
@@ -656,15 +645,9 @@ public partial class M_GamePlay {
 	void ResetItems()
 	{
 		Debug.Log("no move left: reshuffle");
-		isResetAllItems = true;
-		List<Vector2> cells = new List<Vector2>();
+		List<Vector2> cells = NormalCells();
 		List<GameObject> items = new List<GameObject>();
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				if (IsMovable(x, y) && Im(x, y).ItemType == M_ItemType.Normal) {
-					cells.Add(new Vector2(x, y));
-					items.Add(ItemPool[x, y]);
-				}
+		foreach (Vector2 p in cells) items.Add(ItemPool[(int)p.x, (int)p.y]);
 		//逐格放入不成消除的元件，直到有可走的一步
 		for (int tries = 0; tries < 50; tries++) {
 			List<GameObject> pool = new List<GameObject>(items);
@@ -720,7 +703,8 @@ public partial class M_GamePlay {
 	public void IceCreamBlast(Transform iceCream)
 	{
 		Vector3 local = m_transform.InverseTransformPoint(iceCream.position);
-		int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
+		int x, y;
+		CellOf(local, out x, out y);
 		ExplodeCells(new List<Vector2> { new Vector2(x + 1, y), new Vector2(x - 1, y), new Vector2(x, y + 1), new Vector2(x, y - 1) }, null);
 	}
 

@@ -23,7 +23,8 @@ public partial class M_GamePlay {
 	{
 		if (m_gameState != M_GameState.useTools || !Input.GetMouseButtonUp(0) || Camera.main == null) return;
 		Vector3 local = m_transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
-		int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
+		int x, y;
+		CellOf(local, out x, out y);
 		if (InBoard(x, y) && ItemPool[x, y] != null) ClickUp(ItemPool[x, y]);
 	}
 
@@ -32,7 +33,8 @@ public partial class M_GamePlay {
 	{
 		if (m_gameState != M_GameState.useTools) return;
 		Vector3 local = m_transform.InverseTransformPoint(go.transform.position);
-		int x = Mathf.RoundToInt(local.x / UnitScale) + 4, y = Mathf.RoundToInt(local.y / UnitScale) + 4;
+		int x, y;
+		CellOf(local, out x, out y);
 		if (m_tool_Type == M_Tool_Type.MagicCap && ColorOf(Im(x, y)) == 0) return;
 		if (m_tool_Type == M_Tool_Type.ExchangeItems) {
 			if (!IsMovable(x, y) || m_FirtFingerAnim != null && (Vector2)go.transform.position == m_FirtFingerAnim.m_ExchangeOrigPos) return;
@@ -47,7 +49,6 @@ public partial class M_GamePlay {
 			hand.StartExchange(m_FirtFingerAnim.m_ExchangeOrigPos, false);
 			m_FirtFingerAnim = null;
 		} else {
-			m_toolTarget = go;
 			m_toolTargetPos = local;
 			m_Tool_Anim = (Instantiate(m_Tool, go.transform.position, Quaternion.identity) as GameObject).GetComponent<ToolAnimation>();
 		}
@@ -58,7 +59,8 @@ public partial class M_GamePlay {
 	/// <summary>The tool strikes: hammer the item, broom its row, magic cap a five on its colour, mirror a reshuffle.</summary>
 	public void LaunchTool()
 	{
-		int x = Mathf.RoundToInt(m_toolTargetPos.x / UnitScale) + 4, y = Mathf.RoundToInt(m_toolTargetPos.y / UnitScale) + 4;
+		int x, y;
+		CellOf(m_toolTargetPos, out x, out y);
 		Debug.Log("tool " + m_tool_Type + " at " + x + "," + y);
 		isToolMarch = true;
 		List<Vector2> cells = new List<Vector2>();

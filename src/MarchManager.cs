@@ -78,7 +78,7 @@ public class MarchManager : MonoBehaviour {
 	void Classify(March m, int[,] hRun, int[,] vRun, bool[,] inSquare, Vector2 pref1, Vector2 pref2)
 	{
 		int maxH = 0, maxV = 0;
-		Vector2 cross = M_Functions.Pos_Unavailable, longest = m.Cells[0], square = M_Functions.Pos_Unavailable;
+		Vector2 cross = M_Functions.Pos_Unavailable, square = M_Functions.Pos_Unavailable;
 		List<Vector2> lineCells = new List<Vector2>();
 		foreach (Vector2 p in m.Cells) {
 			int h = hRun[(int)p.x, (int)p.y], v = vRun[(int)p.x, (int)p.y];

@@ -1,6 +1,5 @@
 // The end-of-level prefabs as the game's prefab files hold them (victory, fail, buy-moves, challenge victory, harvest
 // hero), with blank art, and the scene objects that start a challenge (map) or leave a level (level).
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using B = Build;
@@ -9,17 +8,17 @@ public static class EndParts
 {
 	public static void Level(M_GamePlay gp)
 	{
-		gp.m_PopupCanvas_Victory = Asset("Popup/Victory", Victory);
-		gp.m_PopupCanvas_Victory_Challenge = Asset("Popup/VictoryChallenge", VictoryChallenge);
-		gp.m_PopupCanvas_Fail = Asset("Popup/Fail", Fail);
-		gp.BuyMoves = Asset("Popup/BuyMoves", delegate
+		gp.m_PopupCanvas_Victory = B.Asset("Popup/Victory", Victory);
+		gp.m_PopupCanvas_Victory_Challenge = B.Asset("Popup/VictoryChallenge", VictoryChallenge);
+		gp.m_PopupCanvas_Fail = B.Asset("Popup/Fail", Fail);
+		gp.BuyMoves = B.Asset("Popup/BuyMoves", delegate
 		{
-			GameObject root = Popup("BuyMoves", true);
+			GameObject root = Prefabs.Popup("BuyMoves", true);
 			Transform s = root.transform.Find("Scaler/Scaler");
 			B.Set(root.AddComponent<BuyMoves>(), "Text_Steps", B.Text("Text_Steps", B.Image("Button_Video", s).transform, ""));
 			return root;
 		});
-		B.Set(gp, "m_harvestFx", Asset("Level/HarvestHero", delegate
+		B.Set(gp, "m_harvestFx", B.Asset("Level/HarvestHero", delegate
 		{
 			SkeletonAnimation hero = B.Skeleton("HarvestHero", null, "Harvest");
 			hero.AnimationName = "ruchang";
@@ -39,7 +38,7 @@ public static class EndParts
 
 	static GameObject Victory()
 	{
-		GameObject root = Popup("PopupCanvas_Victory", true);
+		GameObject root = Prefabs.Popup("PopupCanvas_Victory", true);
 		Transform s = root.transform.Find("Scaler/Scaler"), bg = B.Image("Background_Level", s).transform;
 		Stars(bg);
 		PopupManager_Victory p = root.AddComponent<PopupManager_Victory>();
@@ -63,7 +62,7 @@ public static class EndParts
 
 	static GameObject VictoryChallenge()
 	{
-		GameObject root = Popup("PopupCanvas_Victory_Challenge", false);
+		GameObject root = Prefabs.Popup("PopupCanvas_Victory_Challenge", false);
 		Transform bg = B.Image("Background_Level", root.transform.Find("Scaler/Scaler")).transform;
 		B.Image("OK", bg);
 		Stars(bg);
@@ -82,7 +81,7 @@ public static class EndParts
 
 	static GameObject Fail()
 	{
-		GameObject root = Popup("PopupCanvas_Fail", true);
+		GameObject root = Prefabs.Popup("PopupCanvas_Fail", true);
 		Transform bg = B.Image("Background_Level", root.transform.Find("Scaler/Scaler")).transform;
 		PopupManager_Fail p = root.AddComponent<PopupManager_Fail>();
 		p.m_GetMovesPopup = MapScene.GetMorePopup();
@@ -102,21 +101,5 @@ public static class EndParts
 	{
 		Transform stars = B.UI("Stars_lighting", bg).transform;
 		for (int i = 1; i <= 3; i++) B.Image("Star" + i, stars);
-	}
-
-	/// <summary>A popup canvas: Scaler (CanvasGroup) / Scaler [/ Button_Close].</summary>
-	static GameObject Popup(string name, bool close)
-	{
-		GameObject root = Prefabs.Canvas(name);
-		Transform outer = root.transform.FindChild("Scaler");
-		outer.gameObject.AddComponent<CanvasGroup>();
-		Transform inner = B.UI("Scaler", outer).transform;
-		if (close) B.Image("Button_Close", inner);
-		return root;
-	}
-
-	static GameObject Asset(string path, Func<GameObject> build)
-	{
-		return Resources.Load<GameObject>(path) ?? Engine.Prefab(path, build);
 	}
 }

@@ -13,26 +13,22 @@ public static class LevelBlocks
 			Piece("PearlShell", M_ItemType.PearlShell, M_ItemColor.Color_PearlShell),
 			Piece("Hen", M_ItemType.Item_Hen, M_ItemColor.Color_Item_Hen),
 			Piece("IceCream", M_ItemType.IceCream, M_ItemColor.Color_IceCream),
-			Piece("BombBox", M_ItemType.BombBox, M_ItemColor.Color_Null),
-			Piece("CookieClown", M_ItemType.CookieClown, M_ItemColor.Color_CookieClown),
+			LevelScene.Item("BombBox", M_ItemType.BombBox, M_ItemColor.Color_Null),
+			LevelScene.Item("CookieClown", M_ItemType.CookieClown, M_ItemColor.Color_CookieClown),
 		};
 	}
 
-	/// <summary>A piece with its ItemManager; a StoneManager one has the skeleton "Item" named after it.</summary>
+	/// <summary>A piece with its ItemManager and StoneManager, and the skeleton "Item" named after it.</summary>
 	static GameObject Piece(string name, M_ItemType type, M_ItemColor color)
 	{
 		return Engine.Prefab(null, delegate
 		{
-			bool isStone = type != M_ItemType.BombBox && type != M_ItemType.CookieClown;
 			GameObject root = Build.Obj(name, null, typeof(ItemManager));
 			ItemManager im = root.GetComponent<ItemManager>();
 			im.ItemType = type;
 			im.m_Color = color;
-			if (isStone) {
-				root.AddComponent<StoneManager>().m_itemManager = im;
-				Build.Skeleton("Item", root.transform, name);
-			} else
-				Build.Set(im, "m_sprite", Build.Sprite("Sprite", root.transform));
+			root.AddComponent<StoneManager>().m_itemManager = im;
+			Build.Skeleton("Item", root.transform, name);
 			return root;
 		});
 	}

@@ -100,7 +100,7 @@ public static class LevelScene
 		});
 	}
 
-	static GameObject Item(string name, M_ItemType type, M_ItemColor color)
+	public static GameObject Item(string name, M_ItemType type, M_ItemColor color)
 	{
 		return Engine.Prefab(null, delegate
 		{

@@ -1,6 +1,5 @@
 // The map scene ("MapSence", index 1) as its scene file holds it, and the map's prefabs (clouds, level
 // button, lock cloud, heart effect, popups), with blank art.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using B = Build;
@@ -14,7 +13,7 @@ public static class MapScene
 		Prefabs.Camera();
 		Prefabs.Sounds();
 		B.Set(B.Obj("MapSource", null, typeof(MapSource)).GetComponent<MapSource>(), "m_LoadingCanvas", Prefabs.LoadingCanvas);
-		Asset("Map/LockCloud", delegate
+		B.Asset("Map/LockCloud", delegate
 		{
 			GameObject root = B.UI("LockCloud", null, typeof(Map_LockCloud));
 			B.Skeleton("Cloud", root.transform, "LockCloud");
@@ -30,7 +29,7 @@ public static class MapScene
 		Graphic[] bgList = new Graphic[n], curtainList = new Graphic[n];
 		MapStyle[] styles = new MapStyle[n];
 		GameObject[] clouds = { Cloud("CloudA", 1f), Cloud("CloudB", -1f) };
-		GameObject ex = Asset("Map/ExCloud", delegate { return B.Sprite("ExCloud", null).gameObject; });
+		GameObject ex = B.Asset("Map/ExCloud", delegate { return B.Sprite("ExCloud", null).gameObject; });
 		for (int i = 0; i < n; i++)
 		{
 			bgList[i] = B.Image("Bg" + i, bgs);
@@ -66,7 +65,7 @@ public static class MapScene
 		B.Set(m, "_bgList", bgList);
 		B.Set(m, "_curtainList", curtainList);
 		B.Set(m, "CloudEnd_CN", new Sprite());
-		B.Set(m, "Go_HeartUseEffect", Asset("Map/HeartUseEffect", delegate
+		B.Set(m, "Go_HeartUseEffect", B.Asset("Map/HeartUseEffect", delegate
 		{
 			SkeletonAnimation s = B.Skeleton("HeartUseEffect", null, "HeartUse");
 			s.gameObject.AddComponent<HeartUseEffect>();
@@ -107,7 +106,7 @@ public static class MapScene
 	/// <summary>The level button: Map_BtnLevel over its LevelInMap marker (stone, number, stone image, stars).</summary>
 	static GameObject BtnLevel()
 	{
-		return Asset("Map/BtnLevel", delegate
+		return B.Asset("Map/BtnLevel", delegate
 		{
 			GameObject btn = B.UI("BtnLevel", null, typeof(Map_BtnLevel));
 			GameObject lv = B.Obj("Level", btn.transform, typeof(LevelInMap));
@@ -140,7 +139,7 @@ public static class MapScene
 	/// starting on side dir): six clouds to a 30-level segment, so segments start on a new cloud.</summary>
 	static GameObject Cloud(string name, float dir)
 	{
-		return Asset("Map/" + name, delegate
+		return B.Asset("Map/" + name, delegate
 		{
 			GameObject c = B.UI(name, null, typeof(Map_BgCloud));
 			GameObject img = B.Sprite("Img", c.transform).gameObject;
@@ -162,9 +161,9 @@ public static class MapScene
 	/// <summary>The level start popup (PopupManager); the level scene can use it too.</summary>
 	public static GameObject StartPopup()
 	{
-		return Asset("Popup/Start", delegate
+		return B.Asset("Popup/Start", delegate
 		{
-			GameObject root = Popup("Popup_Start");
+			GameObject root = Prefabs.Popup("Popup_Start", true);
 			Transform bg = B.Image("Background_Level", root.transform.Find("Scaler/Scaler")).transform;
 			PopupManager p = root.AddComponent<PopupManager>();
 			B.Set(p, "Text_Level", B.Text("Text_Level", bg, ""));
@@ -177,9 +176,9 @@ public static class MapScene
 	/// <summary>The out-of-lives popup (GetMore); the level scene can use it too.</summary>
 	public static GameObject GetMorePopup()
 	{
-		return Asset("Popup/GetMore", delegate
+		return B.Asset("Popup/GetMore", delegate
 		{
-			GameObject root = Popup("Popup_GetMore");
+			GameObject root = Prefabs.Popup("Popup_GetMore", true);
 			B.Set(root.AddComponent<GetMore>(), "Text_Title", B.Text("Text_Title", root.transform.Find("Scaler/Scaler"), ""));
 			return root;
 		});
@@ -187,30 +186,14 @@ public static class MapScene
 
 	static GameObject FabulousPopup()
 	{
-		return Asset("Popup/Fabulous", delegate
+		return B.Asset("Popup/Fabulous", delegate
 		{
-			GameObject root = Popup("Popup_Fabulous");
+			GameObject root = Prefabs.Popup("Popup_Fabulous", true);
 			Transform bg = B.Image("Background", root.transform.Find("Scaler/Scaler")).transform;
 			B.Image("Fabulous", bg);
 			B.Obj("Light", bg, typeof(MeshRenderer));
 			root.AddComponent<PopupManager_Fabulous>();
 			return root;
 		});
-	}
-
-	/// <summary>A popup canvas: Scaler (CanvasGroup) / Scaler / Button_Close.</summary>
-	static GameObject Popup(string name)
-	{
-		GameObject root = Prefabs.Canvas(name);
-		Transform outer = root.transform.FindChild("Scaler");
-		outer.gameObject.AddComponent<CanvasGroup>();
-		B.Image("Button_Close", B.UI("Scaler", outer).transform);
-		return root;
-	}
-
-	/// <summary>The prefab registered under path, built on first use after an engine reset.</summary>
-	static GameObject Asset(string path, Func<GameObject> build)
-	{
-		return Resources.Load<GameObject>(path) ?? Engine.Prefab(path, build);
 	}
 }

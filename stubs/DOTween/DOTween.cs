@@ -10,8 +10,8 @@ namespace DG.Tweening
 	public delegate void DOSetter<in T>(T pNewValue);
 
 	public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, OutExpo, InBack, OutBack, InOutBack }
-	public enum PathType { Linear, CatmullRom }
-	public enum PathMode { Ignore, Full3D }
+	public enum PathType { CatmullRom }
+	public enum PathMode { Full3D }
 
 	public class Tween
 	{
@@ -137,7 +137,6 @@ namespace DG.Tweening
 					while (i < p.Count - 1 && len[i] < d) i++;
 					seg = len[i] - len[i - 1];
 					float u = seg > 0f ? (d - len[i - 1]) / seg : 1f;
-					if (pathType == PathType.Linear) { t.position = L(p[i - 1], p[i], u); return; }
 					Vector3 p0 = p[Math.Max(i - 2, 0)], p1 = p[i - 1], p2 = p[i], p3 = p[Math.Min(i + 1, p.Count - 1)];
 					t.position = 0.5f * (2f * p1 + (p2 - p0) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) + (3f * p1 - p0 - 3f * p2 + p3) * (u * u * u));
 				};

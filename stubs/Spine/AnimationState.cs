@@ -76,7 +76,7 @@ namespace Spine
 		public delegate void EventDelegate(AnimationState state, int trackIndex, Spine.Event e);
 		public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
-		public event StartEndDelegate Start, End;
+		public event StartEndDelegate End;
 		public event EventDelegate Event;
 		public event CompleteDelegate Complete;
 
@@ -132,7 +132,6 @@ namespace Spine
 		{
 			while (tracks.Count <= t) tracks.Add(null);
 			tracks[t] = e;
-			if (Start != null) Start(this, t);
 		}
 
 		// During End, GetCurrent(t) still returns the ending entry.

@@ -107,17 +107,12 @@ public class SkeletonAnimation : SkeletonRenderer, ISkeletonAnimation
 		live.Add(this);
 	}
 
-	void Start()
-	{
-		if (!string.IsNullOrEmpty(_animationName) && state.GetCurrent(0) == null) state.SetAnimation(0, _animationName, loop);
-	}
-
 	static void UpdateAll(float dt)
 	{
 		foreach (SkeletonAnimation s in live.ToArray())
 		{
 			if (s == null) live.Remove(s);
-			else if (s.enabled && s.gameObject.activeInHierarchy)
+			else if (s.started && s.enabled && s.gameObject.activeInHierarchy)
 				try { s.Step(dt); } catch (Exception x) { Engine.Fail(x); }
 		}
 	}

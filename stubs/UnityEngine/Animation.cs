@@ -2,11 +2,10 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { ClampForever = 8 }
 
 	// No clip data: a state only holds its settings.
 	public class AnimationState {
-		public string name;
 		public bool enabled;
 		public int layer;
 		public float weight;
@@ -21,7 +20,7 @@ namespace UnityEngine {
 			get {
 				AnimationState s;
 				if (!states.TryGetValue(name, out s)) {
-					s = new AnimationState { name = name };
+					s = new AnimationState();
 					states[name] = s;
 				}
 				return s;

@@ -4,8 +4,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static string loadedLevelName { get { return Engine.SceneName; } }
 
 		public static void LoadLevel(int index) { Engine.RequestLoad(index, false); }
 		public static void LoadLevel(string name) { Engine.RequestLoad(Engine.SceneIndex(name), false); }

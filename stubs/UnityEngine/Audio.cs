@@ -1,7 +1,6 @@
 // Stands in for Unity's audio: AudioClip, AudioSource. No sound device: starting a sound prints "sound: NAME".
 namespace UnityEngine {
 	public class AudioClip : Object {
-		public AudioClip() { }
 	}
 
 	public class AudioSource : Behaviour {
@@ -22,7 +21,6 @@ namespace UnityEngine {
 			Engine.Out.WriteLine("sound: " + m_Clip.name + (m_Loop ? " loop" : ""));
 		}
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) {
 			if (CanPlay(clip)) Engine.Out.WriteLine("sound: " + clip.name);
 		}

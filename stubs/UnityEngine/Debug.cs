@@ -4,7 +4,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Out.WriteLine("log: " + message); }
-		public static void LogWarning(object message) { Engine.Out.WriteLine("log warning: " + message); }
 		public static void LogError(object message) { Engine.Out.WriteLine("log error: " + message); }
 	}
 }

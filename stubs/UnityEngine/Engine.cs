@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static event Action<string> SceneLoaded;
 		public static event Action<float> TweenUpdate, SkeletonUpdate;
 
-		internal static int assetMode, frame, loadedLevel, screenW = 1080, screenH = 1920, downFrame = -1, upFrame = -1;
+		internal static int assetMode, frame, screenW = 1080, screenH = 1920, downFrame = -1, upFrame = -1;
 		internal static double now;
 		internal static bool building, ticking, mouseDown;
 		internal static Vector3 mouse;
@@ -186,7 +186,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform._parent == null && !go.keep) DestroyTree(go);
 			Sweep();
 			KeyValuePair<string, Action> scene = scenes[index];
-			loadedLevel = index;
 			SceneName = scene.Key;
 			building = true;
 			try { scene.Value(); }
@@ -240,7 +239,6 @@ namespace UnityEngine
 			for (int i = 1; i <= 4; i++)
 			{
 				e.position = start + delta * (i / 4f);
-				e.delta = delta * 0.25f;
 				Handlers<IDragHandler>(go, h => h.OnDrag(e));
 			}
 			e.position = start + delta;

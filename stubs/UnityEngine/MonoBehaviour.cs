@@ -17,15 +17,6 @@ namespace UnityEngine
 			if (gameObject.activeInHierarchy && !gameObject.asset) c.Step();
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.done = true;
-		}
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true;
-		}
 		public static void print(object message) { Debug.Log(message); }
 
 		internal void Send(string name)

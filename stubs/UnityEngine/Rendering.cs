@@ -11,7 +11,6 @@ namespace UnityEngine {
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_Instance = null; } }
 		// Like Unity: the first read gives this renderer its own copy of the shared material.
 		public Material material {
 			get {
@@ -21,7 +20,6 @@ namespace UnityEngine {
 				}
 				return m_Instance;
 			}
-			set { m_Material = value; m_Instance = value; }
 		}
 	}
 
@@ -51,15 +49,12 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Sprite() { }
 	}
 
 	public class Font : Object {
-		public Font() { }
 	}
 
 	public class TextAsset : Object {
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; }
 	}

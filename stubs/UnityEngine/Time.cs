@@ -6,6 +6,5 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.FrameTime; } }
 		public static float time { get { return (float)Engine.now; } }
 		public static int frameCount { get { return Engine.frame; } }
-		public static float timeScale { get { return 1f; } }
 	}
 }
