@@ -14,6 +14,8 @@ public partial class LevelManager : MonoBehaviour {
 	//升星分数
 	[HideInInspector] public int[] m_stars = new int[3];
 	[HideInInspector] public M_GameMod m_GameMod;
+	/// <summary>The level file as read; parts read it for their own keys.</summary>
+	public JsonData m_Data;
 	[HideInInspector] public int m_ColorCount = 6;
 	//收集目标及剩余数量
 	[HideInInspector] public Collections[] m_Collections = new Collections[0];
@@ -75,7 +77,7 @@ public partial class LevelManager : MonoBehaviour {
 	public void LoadLevel(int level)
 	{
 		TextAsset asset = Resources.Load("Levels/" + level) as TextAsset;
-		JsonData d = JsonMapper.ToObject(asset.text);
+		JsonData d = m_Data = JsonMapper.ToObject(asset.text);
 		m_GameMod = (M_GameMod)(int)d["mode"];
 		m_steps = (int)d["steps"];
 		for (int i = 0; i < 3; i++) m_stars[i] = (int)d["stars"][i];

@@ -25,7 +25,7 @@ public partial class M_GamePlay {
 	void InitBoss()
 	{
 		if (m_leveManager.m_GameMod != M_GameMod.Boss) return;
-		m_BossData = JsonMapper.ToObject((Resources.Load("Levels/" + M_GameData.getMapLevel()) as TextAsset).text)["boss"];
+		m_BossData = m_leveManager.m_Data["boss"];
 		int x0 = 9, y0 = 9;
 		for (int x = 0; x < 9; x++) {
 			for (int y = 0; y < 9; y++) {
