@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Level start popup: the level's number and goals, Play through the loading overlay to the level
-/// scene, Close back to the map.
+/// scene, Close back to the map (in the level scene through the loading overlay).
 /// </summary>
 public class PopupManager : MonoBehaviour
 {
@@ -86,6 +86,12 @@ public class PopupManager : MonoBehaviour
             UIMovement.GetInstance().UI_MoveOut_Popup(transform.FindChild("Scaler").gameObject);
             if (MapsManager._inst != null)
                 MapsManager._inst.TryStepToNextLevel(false, default(M_VungleAds));
+            else
+            {
+                GameObject m_loading = Instantiate(M_GamePlay.Instance.LoadingCanvas, Vector2.zero, Quaternion.identity) as GameObject;
+                m_loading.GetComponent<LoadingManager>().m_exitLevelManager = M_GamePlay.Instance.GetComponent<ExitLevelManager>();
+                m_loading.GetComponent<LoadingManager>().startLoading(M_LoadingSence.LoadingExitLevel, M_Functions.RandomLoading);
+            }
         }
         else if (go == Button_Play)
         {

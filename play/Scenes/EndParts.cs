@@ -1,5 +1,5 @@
 // The end-of-level prefabs as the game's prefab files hold them (victory, fail, buy-moves, challenge victory, harvest
-// hero), with blank art, and the scene objects that start a challenge (map) or leave a level (level).
+// hero), with blank art, the map's challenge button and the level's ExitLevelManager.
 using UnityEngine;
 using UnityEngine.UI;
 using B = Build;
@@ -28,12 +28,13 @@ public static class EndParts
 			B.Sprite("Curtain", hero.transform).color = new Color(0, 0, 0, 0.6f);
 			return hero.gameObject;
 		}));
-		B.Obj("ExitLevelManager", null, typeof(ExitLevelManager));
+		gp.gameObject.AddComponent<ExitLevelManager>();
 	}
 
-	public static void Map()
+	public static void Map(Transform scaler)
 	{
-		B.Obj("ChallengeManager", null, typeof(ChallengeManager));
+		GameObject button = B.Image("Button_Challenge", scaler).gameObject;
+		EventTriggerListener.Get(button).onClick = button.AddComponent<ChallengeManager>().OnButtonClick;
 	}
 
 	static GameObject Victory()

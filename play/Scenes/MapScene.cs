@@ -77,7 +77,7 @@ public static class MapScene
 		m.m_PopupCanvas = StartPopup();
 		m.m_Popup_Fabulous = FabulousPopup();
 		m.Step = step;
-		EndParts.Map();
+		EndParts.Map(scaler);
 	}
 
 	/// <summary>The header: lives, countdown, add-life button, ad icon frame and the test buttons.</summary>

@@ -44,14 +44,6 @@ public class EndTests : Session
 		return Play(() => LevelManager.Instance.isLevelEnd);
 	}
 
-	static void Loading(M_LoadingSence sence, string manager)
-	{
-		LoadingManager l = (Object.Instantiate(Prefabs.LoadingCanvas) as GameObject).GetComponent<LoadingManager>();
-		if (sence == M_LoadingSence.LoadingChallenge) l.m_challengeManager = Host.Find(manager).GetComponent<ChallengeManager>();
-		else l.m_exitLevelManager = Host.Find(manager).GetComponent<ExitLevelManager>();
-		l.startLoading(sence, 0);
-	}
-
 	[Fact]
 	public void WinHarvestsTheStepsLeftAndTheMapOpensTheNextLevel()
 	{
@@ -100,8 +92,7 @@ public class EndTests : Session
 	{
 		Run("wait 4");
 		M_GameData.setMapLevel(2);
-		Loading(M_LoadingSence.LoadingChallenge, "ChallengeManager");
-		Assert.Contains("scene: LevelSence loaded", Run("wait 6"));
+		Assert.Contains("scene: LevelSence loaded", Run("click Button_Challenge", "wait 6"));
 		Assert.True(M_GameData.isChallengeMod);
 		string o = Win() + Harvest() + Run("wait 3", "show");
 		Assert.Contains("PopupCanvas_Victory_Challenge(Clone)/Scaler/Scaler/Background_Level/Score/Text_Level: Level 2", o);
@@ -114,9 +105,10 @@ public class EndTests : Session
 	[Fact]
 	public void ExitLevelGoesToTheMap()
 	{
-		Level(1);
-		Loading(M_LoadingSence.LoadingExitLevel, "ExitLevelManager");
-		Assert.Contains("scene: MapSence loaded", Run("wait 4"));
+		Level(3);
+		Lose();
+		Run("click Button_Close", "wait 2", "click TryAgain", "wait 2");
+		Assert.Contains("scene: MapSence loaded", Run("click Button_Close", "wait 4"));
 	}
 
 	[Fact]
