@@ -13,7 +13,7 @@ public static class Prefabs
 			GameObject root = Canvas("LoadingCanvas");
 			Transform scaler = root.transform.FindChild("Scaler");
 			Build.Skeleton("Loading", scaler, "Loading");
-			Text guide = Build.Text("Text_Guide", scaler, "");
+			Build.Text("Text_Guide", scaler, "");
 			LoadingManager m = root.AddComponent<LoadingManager>();
 			Build.Set(m, "m_LoadText", Build.Text("Text_Loading", scaler, ""));
 			Build.Set(m, "_imgLoading", Build.Image("Img_Loading", scaler));
@@ -91,7 +91,7 @@ public static class Prefabs
 			{
 				SkeletonAnimation s = Build.Skeleton(name, null, "Evaluate");
 				s.gameObject.AddComponent<EvaluateAnim>();
-				if (anim != null) Build.Set(s, "_animationName", anim);
+				if (anim != null) s.AnimationName = anim;
 				Build.Sprite("StarImg", s.transform).gameObject.SetActive(false);
 				return s.gameObject;
 			});

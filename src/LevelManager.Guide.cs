@@ -12,7 +12,6 @@ public partial class LevelManager {
 	{
 		if (m_GuidePos == M_Functions.Pos_Unavailable) return;
 		isGuiding = true;
-		if (m_GuideText == null) return;
 		m_GuideText.text = LanguageManager.GetInstance().GetGuideText(M_GameData.getMapLevel(), 1);
 		m_GuideText.gameObject.SetActive(true);
 	}

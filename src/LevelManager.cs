@@ -136,7 +136,7 @@ public partial class LevelManager : MonoBehaviour {
 	{
 		if (m_steps <= 0) return;
 		m_steps--;
-		if (m_steps == 5 && m_Hero != null) {
+		if (m_steps == 5) {
 			GameObject hero = Instantiate(m_Hero, Vector3.zero, Quaternion.identity) as GameObject;
 			hero.GetComponent<SkeletonAnimation>().AnimationName = "5moves";
 			Common_Expand.delayCall(this, delegate {
@@ -176,8 +176,7 @@ public partial class LevelManager : MonoBehaviour {
 
 	void RefreshHead()
 	{
-		if (m_UIHeadManager != null)
-			m_UIHeadManager.Refresh(this);
+		m_UIHeadManager.Refresh(this);
 	}
 
 	public void EndLevel(string message, bool isWin)
@@ -201,7 +200,7 @@ public partial class LevelManager : MonoBehaviour {
 		_glbScaleTrans.DOScale(to, time);
 	}
 
-	#region Later parts: harvest, santa gift, grow, guide
+	#region Harvest, santa gift, goal items
 
 	public void SetHarvestRate()
 	{

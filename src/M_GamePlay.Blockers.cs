@@ -29,7 +29,7 @@ public partial class M_GamePlay {
 	void CreateBlock(int x, int y, M_SquareState state, bool isStart)
 	{
 		int block = BlockIndex(state);
-		if (block < 0 || block >= m_Blocks.Length) return;
+		if (block < 0) return;
 		StoneManager stone = CreateItem(m_Blocks[block], x, y, CellPos(x, y)).GetComponent<StoneManager>();
 		stone.SetStone(state, isStart);
 		if (state == M_SquareState.PearlShell) PearlShells.Add(stone);

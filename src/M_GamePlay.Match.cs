@@ -112,11 +112,6 @@ public partial class M_GamePlay {
 		return go;
 	}
 
-	static float Ev(AnimationCurve curve, float t, float def)
-	{
-		return curve != null && curve.keys.Length > 0 ? curve.Evaluate(t) : def;
-	}
-
 	#endregion
 
 	#region Start of the level
@@ -185,7 +180,6 @@ public partial class M_GamePlay {
 
 	void GetInput()
 	{
-		if (Camera.main == null) return;
 		if (m_leveManager.getSteps() < 1) return;
 		Vector3 local = m_transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 		if (Input.GetMouseButtonDown(0)) {
@@ -218,11 +212,11 @@ public partial class M_GamePlay {
 		a.GetComponent<ItemManager>().SetItemLayer(101);
 		for (float t = 0; ; t += Time.deltaTime / swapTime) {
 			float k = Mathf.Min(t, 1f);
-			a.localPosition = Vector3.Lerp(pa, pb, Ev(advance ? Curve_SwapItem_Advance_Move_Down : Curve_SwapItem_Move_Up, k, k));
-			b.localPosition = Vector3.Lerp(pb, pa, Ev(advance ? Curve_SwapItem_Advance_Move_Down : Curve_SwapItem_Move_Down, k, k));
-			a.localScale = Vector3.one * Ev(advance ? Curve_SwapItem_Advance_Scale_Up : Curve_SwapItem_Scale_Up, k, 1);
-			b.localScale = Vector3.one * Ev(advance ? Curve_SwapItem_Advance_Scale_Down : Curve_SwapItem_Scale_Down, k, 1);
-			b.localRotation = Quaternion.Euler(0, 0, advance ? Ev(Curve_SwapItem_Advance_Rotate_Down, k, 0) : 0);
+			a.localPosition = Vector3.Lerp(pa, pb, (advance ? Curve_SwapItem_Advance_Move_Down : Curve_SwapItem_Move_Up).Evaluate(k));
+			b.localPosition = Vector3.Lerp(pb, pa, (advance ? Curve_SwapItem_Advance_Move_Down : Curve_SwapItem_Move_Down).Evaluate(k));
+			a.localScale = Vector3.one * (advance ? Curve_SwapItem_Advance_Scale_Up : Curve_SwapItem_Scale_Up).Evaluate(k);
+			b.localScale = Vector3.one * (advance ? Curve_SwapItem_Advance_Scale_Down : Curve_SwapItem_Scale_Down).Evaluate(k);
+			b.localRotation = Quaternion.Euler(0, 0, advance ? Curve_SwapItem_Advance_Rotate_Down.Evaluate(k) : 0);
 			if (k >= 1f) break;
 			yield return null;
 		}
@@ -697,7 +691,7 @@ public partial class M_GamePlay {
 
 	#endregion
 
-	#region Tools, blockers, popups (their issues fill these in)
+	#region Ice cream
 
 	/// <summary>The ice cream's blast takes the items next to it.</summary>
 	public void IceCreamBlast(Transform iceCream)

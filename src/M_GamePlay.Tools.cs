@@ -21,7 +21,7 @@ public partial class M_GamePlay {
 	/// <summary>The engine's OnMouseUp for the board: a release on an item while a tool is armed.</summary>
 	void LateUpdate()
 	{
-		if (m_gameState != M_GameState.useTools || !Input.GetMouseButtonUp(0) || Camera.main == null) return;
+		if (m_gameState != M_GameState.useTools || !Input.GetMouseButtonUp(0)) return;
 		Vector3 local = m_transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 		int x, y;
 		CellOf(local, out x, out y);

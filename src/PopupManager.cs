@@ -57,8 +57,6 @@ public class PopupManager : MonoBehaviour
     private static string goalsText(int level)
     {
         TextAsset asset = Resources.Load("Levels/" + level) as TextAsset;
-        if (asset == null)
-            return "";
         JsonData d = JsonMapper.ToObject(asset.text);
         StringBuilder sb = new StringBuilder();
         if (d.ContainsKey("goals"))

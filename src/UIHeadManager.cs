@@ -27,8 +27,7 @@ public class UIHeadManager : MonoBehaviour {
 		m_GoalsText.text = sb.Length > 0 ? sb.ToString() : level.m_stars[0].ToString();
 		//分数达到新的星
 		while (lightStar < 3 && level.m_scoreInLevel >= level.m_stars[lightStar]) {
-			if (ScoreManager.Instance != null && lightStar < m_StarPoses.Length)
-				ScoreManager.Instance.LightingAUIStar(m_StarPoses[lightStar].position, Quaternion.identity);
+			ScoreManager.Instance.LightingAUIStar(m_StarPoses[lightStar].position, Quaternion.identity);
 			lightStar++;
 		}
 	}

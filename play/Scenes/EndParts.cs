@@ -55,7 +55,6 @@ public static class EndParts
 		B.Set(p, "_heroRender", hero.GetComponent<MeshRenderer>());
 		B.Set(p, "_skGiftBox", gift);
 		gift.gameObject.SetActive(false);
-		B.Set(p, "_curtain", B.Image("Curtain", s));
 		B.Set(p, "_sndVictory", Resources.Load<AudioClip>("Sounds/Victory"));
 		B.Set(p, "_starScale", Vector3.one);
 		return root;

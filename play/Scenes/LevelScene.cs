@@ -32,7 +32,6 @@ public static class LevelScene
 		gp.m_PopupCanvas_Start = MapScene.StartPopup();
 		gp.LoadingCanvas = Prefabs.LoadingCanvas;
 		EndParts.Level(gp);
-		global::Build.Set(gp, "Prefab_ItemMachine", Plain("ItemMachine"));
 		global::Build.Set(gp, "background", bg.transform);
 		AnimationCurve line = AnimationCurve.Linear(0, 0, 1, 1);
 		foreach (string c in new[] { "Curve_SwapItem_Move_Up", "Curve_SwapItem_Move_Down", "Curve_SwapItem_Advance_Move_Down" })
@@ -42,7 +41,6 @@ public static class LevelScene
 		global::Build.Set(gp, "Curve_SwapItem_Scale_Down", Bump(0.9f));
 		global::Build.Set(gp, "Curve_SwapItem_Advance_Scale_Down", Bump(0.9f));
 		global::Build.Set(gp, "Curve_SwapItem_Advance_Rotate_Down", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 10), new Keyframe(1, 0)));
-		global::Build.Set(gp, "Curve_Shine_ItemSwap", Bump(1f));
 
 		GameObject head = Prefabs.Canvas("HeadCanvas");
 		Transform scaler = head.transform.FindChild("Scaler");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 namespace CommonCode {
 
@@ -11,7 +10,7 @@ public class SndMgr {
 	class Host : MonoBehaviour { }
 
 	Host _host;
-	AudioSource _bgm, _sfx;
+	AudioSource _sfx;
 
 	void init() {
 		if (_host != null)
@@ -19,8 +18,6 @@ public class SndMgr {
 		GameObject go = new GameObject("SndMgr");
 		UnityEngine.Object.DontDestroyOnLoad(go);
 		_host = go.AddComponent<Host>();
-		_bgm = go.AddComponent<AudioSource>();
-		_bgm.loop = true;
 		_sfx = go.AddComponent<AudioSource>();
 	}
 
@@ -35,19 +32,9 @@ public class SndMgr {
 			_host.delayCall(() => _sfx.PlayOneShot(clip, volume), delay);
 	}
 
-	/// <summary>Stops the music; fOut fades it out first.</summary>
+	/// <summary>Stops the music SndMgr plays; it starts none in this game (the map's music is SoundsManager's), so
+	/// there is none to stop, faded (fOut) or not.</summary>
 	public void stopBgm(bool fOut) {
-		init();
-		if (!fOut || !_bgm.isPlaying) {
-			_bgm.Stop();
-			return;
-		}
-		AudioSource bgm = _bgm;
-		float vol = bgm.volume;
-		DOTween.To(() => bgm.volume, x => bgm.volume = x, 0f, 0.5f).OnComplete(() => {
-			bgm.Stop();
-			bgm.volume = vol;
-		});
 	}
 }
 

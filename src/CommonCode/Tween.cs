@@ -4,11 +4,9 @@ using DG.Tweening;
 namespace CommonCode {
 
 /// <summary>
-/// Tweens the local scale (or local position) from _from to _to over _duration each time replay() is called.
+/// Tweens the local scale from _from to _to over _duration each time replay() is called.
 /// </summary>
 public class Tween : MonoBehaviour {
-	[SerializeField]
-	bool _position = false;
 	[SerializeField]
 	Vector3 _from = Vector3.one, _to = Vector3.zero;
 	[SerializeField]
@@ -27,11 +25,7 @@ public class Tween : MonoBehaviour {
 	}
 
 	void set(float t) {
-		Vector3 v = _from + (_to - _from) * t;
-		if (_position)
-			transform.localPosition = v;
-		else
-			transform.localScale = v;
+		transform.localScale = _from + (_to - _from) * t;
 	}
 }
 
