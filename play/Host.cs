@@ -77,7 +77,7 @@ public static class Host
 	/// <summary>The first active object whose name, or whose path's ending, is the given one.</summary>
 	public static GameObject Find(string name)
 	{
-		Transform t = Active().FirstOrDefault(x => x.name == name || Path(x).EndsWith("/" + name));
+		Transform t = Active().FirstOrDefault(x => ("/" + Path(x)).EndsWith("/" + name));
 		if (t == null) throw new ArgumentException("no active object " + name);
 		return t.gameObject;
 	}
@@ -155,7 +155,7 @@ public static class Host
 		SquareManager floor = g.FloorPool[x, y];
 		GameObject item = g.ItemPool[x, y];
 		if (floor == null) return "  ";
-		string mark = floor.isBlocked ? "#" : floor.isLock ? "@" : floor.isFrozen ? "*" : "";
+		string mark = floor.isLock ? "@" : floor.isBlocked ? "#" : floor.isFrozen ? "*" : "";
 		if (item == null) return ("." + mark).PadRight(2);
 		ItemManager im = item.GetComponent<ItemManager>();
 		string colour = "." ;

@@ -43,6 +43,8 @@ public class BlockerTests : Session
 	public void LocksHoldTheirItemAndCookiesCount()
 	{
 		Level(18);
+		Assert.Equal(Goal(0), G.FloorPool.Cast<SquareManager>().Count(f => f.SquareState_Down == M_SquareState.Cookie1 || f.SquareState_Down == M_SquareState.Cookie2));
+		Assert.Contains("R@", Run("show"));
 		ItemManager locked = I(4, 3);
 		Run("swap 4 3 4 2", "swap 3 3 4 3");
 		Assert.Equal(20, Steps);
@@ -52,7 +54,7 @@ public class BlockerTests : Session
 		Assert.Same(locked, I(4, 3));
 		Assert.Equal(M_SquareState.Lock1, F(4, 3).SquareState);
 		Assert.Equal(M_SquareState.Cookie1, F(5, 3).SquareState_Down);
-		Assert.Equal(5, Goal(0));
+		Assert.Equal(4, Goal(0));
 		G.ExplodeItemAt(4, 3);
 		Assert.Equal(M_SquareState.Normal, F(4, 3).SquareState);
 		Assert.Same(locked, I(4, 3));

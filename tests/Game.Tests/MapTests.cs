@@ -70,7 +70,7 @@ public class MapTests : Session
 		string o = Run("click level_1", "wait 1", "show");
 		Assert.Contains("Popup_Start(Clone)/Scaler/Scaler/Background_Level/Text_Level: Level 1", o);
 		Assert.Contains("Background_Level/Text_Goals: Goals ", o);
-		o = Run("click Play", "wait 4");
+		o = Run("click Popup_Start(Clone)/Scaler/Scaler/Background_Level/Play", "wait 4");
 		Assert.Contains("scene: LevelSence loaded", o);
 		Assert.Equal(1, M_GameData.getMapLevel());
 		NoErrors();
