@@ -89,16 +89,6 @@ public class BlockerTests : Session
 		Assert.True(book == null);
 	}
 
-	[Fact]
-	public void SantaGiftGivesAStripedItemAfterThreeHits()
-	{
-		Level(20);
-		string log = Run("swap 0 4 1 4") + Settle() + Run("swap 4 1 4 0") + Settle() + Run("swap 2 3 3 3") + Settle();
-		Assert.Contains("santa gift gives", log);
-		Assert.Equal(M_ItemType.SantaGift, I(4, 4).ItemType);
-		Assert.Equal(M_GameState.playing, G.m_gameState);
-	}
-
 	// Two hits in one frame count once; the gift gives only in the round after its third stage.
 	[Fact]
 	public void SantaGiftNeedsThreeHitsInThreeFrames()
@@ -111,6 +101,7 @@ public class BlockerTests : Session
 		Assert.DoesNotContain("santa gift gives", Round());
 		G.ExplodeItemAt(4, 4);
 		Assert.Contains("santa gift gives", Round());
+		Assert.Equal(M_ItemType.SantaGift, I(4, 4).ItemType);
 		Assert.Equal(M_GameState.playing, G.m_gameState);
 	}
 

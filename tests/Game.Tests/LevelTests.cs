@@ -15,7 +15,6 @@ public class LevelTests : Session
 
 	string Start(int level)
 	{
-		Assert.Empty(Engine.Errors);
 		Host.Start(true);
 		return Level(level);
 	}
@@ -111,7 +110,6 @@ public class LevelTests : Session
 		Assert.Equal("BVROGYBVG", Rows()[8]);
 		Assert.DoesNotContain('.', string.Concat(Rows()));
 		Assert.Equal(9, L.getSteps());
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -125,7 +123,6 @@ public class LevelTests : Session
 		Assert.Equal(8, L.getSteps());
 		Assert.DoesNotContain("hint", Run("wait 2.5"));
 		Assert.Contains("hint", Run("wait 1"));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -140,7 +137,6 @@ public class LevelTests : Session
 		Assert.Equal(new[] { 20, 40 }, waves.Take(2));
 		Assert.DoesNotContain('O', string.Concat(Rows()));
 		Assert.Equal(9, L.getSteps());
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -152,7 +148,6 @@ public class LevelTests : Session
 		Assert.Equal(Mask((x, y) => x == 4 && y >= 2 && y <= 4), Blast("swap 5 2 4 2"));
 		Settle();
 		Assert.DoesNotContain(".", Board().SelectMany(r => r));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -164,7 +159,6 @@ public class LevelTests : Session
 		Assert.Equal(sorted(string.Concat(Enumerable.Repeat(Even + Odd, 4)) + Even), sorted(string.Concat(Rows())));
 		Assert.Equal(0, Matches());
 		Hinted();
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -180,7 +174,6 @@ public class LevelTests : Session
 		Assert.Contains("Game Over!", Run("swap 2 1 2 0", "wait 2"));
 		Assert.Equal("RRBVGYBVG", Rows()[8]);
 		Assert.True(L.isGameOver);
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -201,7 +194,6 @@ public class LevelTests : Session
 		Assert.Equal(Mask((x, y) => true), Blast("swap 4 0 4 1"));
 		Start(13);
 		Assert.Equal(Mask((x, y) => true), Blast("swap 4 0 5 0"));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Theory]

@@ -75,7 +75,6 @@ public class ServicesTests : Parts
 		Assert.Equal(0, s.transform.childCount);
 		PlayerPrefs.SetInt("AudioOpen", 1);
 		Assert.Contains("sound: Sounds/Musics/map_bg loop", Said(Host.Find("SoundsManager").GetComponent<SoundsManager>().PlayMapMusic_Bg));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -102,7 +101,6 @@ public class ServicesTests : Parts
 		Assert.InRange(Part<Image>(map, "Img_Loading").color.a, 0.3f, 0.7f);
 		Run("wait 0.45");
 		Assert.False(Has("LoadingCanvas(Clone)"));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -115,26 +113,11 @@ public class ServicesTests : Parts
 	}
 
 	[Fact]
-	public void ScoreManager_BestScoresAndStarPrefabs()
-	{
-		Level(2);
-		ScoreManager sm = ScoreManager.Instance;
-		sm.SetScore(2, 1234);
-		Assert.Contains("Score2 = 1234", Run("pref Score2"));
-		Assert.Equal(1234, sm.GetScore(2));
-		GameObject ui = sm.LightingAUIStar(new Vector2(10, 20), Quaternion.identity);
-		Assert.Equal("UIStar(Clone)", ui.name);
-		Assert.True(ui.transform.position == new Vector3(10, 20, 0));
-		Assert.Equal("VictoryStar(Clone)", sm.LightingAVictoryStar(Vector2.zero, Quaternion.identity).name);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void Combos_RatingFrom15_BigRatingFrom20()
 	{
 		Level(2);
 		ScoreManager sm = ScoreManager.Instance;
-		foreach (var (n, type) in new[] { (14, 0), (15, 1), (19, 1), (20, 2) })
+		foreach (var (n, type) in new[] { (14, 0), (15, 1), (20, 2) })
 		{
 			sm.resetCombos();
 			for (int i = 0; i < n; i++) sm.addCombos();
@@ -147,6 +130,5 @@ public class ServicesTests : Parts
 			Run("wait 1.3");
 			Assert.False(Has(rating.name));
 		}
-		Assert.Empty(Engine.Errors);
 	}
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class Session
+public abstract class Session : System.IDisposable
 {
 	protected readonly StringWriter Output = new StringWriter();
 
@@ -21,6 +21,12 @@ public abstract class Session
 		string o = Run("wait 4", "click level_" + n, "wait 1");
 		UnityEngine.Random.InitState(n);
 		return o + Run("click Play", "wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>A script's exception or a bad command prints an error line: the test fails.</summary>
+	public void Dispose()
+	{
+		Assert.DoesNotMatch("(?m)^error:", Output.ToString());
 	}
 
 	/// <summary>Runs the commands and returns what they printed.</summary>
