@@ -46,8 +46,7 @@ public class PopupManager_Fabulous : MonoBehaviour
 
     private void OnButtonClick(GameObject go)
     {
-        // isEnd blocks repeat clicks only after Close; the rate button leaves it false, so it can
-        // open the URL more than once while the popup animates out.
+        // isEnd blocks repeat clicks once either button has closed the popup.
         if (isEnd == true)
             return;
 
@@ -60,6 +59,7 @@ public class PopupManager_Fabulous : MonoBehaviour
         }
         else if (go == Button_Fabulous)
         {
+            isEnd = true;
             Application.OpenURL(M_Functions.APPURL);
             Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Fabulous_Click);
 

@@ -137,6 +137,6 @@ public class BossTests : Session
 	public void OnlyTheLastBossOfAMapDiesOutright()
 	{
 		foreach (int level in new[] { 10, 29, 70 }) Assert.False(M_GamePlay.IsLastBossInMap(level));
-		foreach (int level in new[] { 30, 50, 90 }) Assert.True(M_GamePlay.IsLastBossInMap(level));
+		foreach (int level in new[] { 30, 60, 90 }) Assert.True(M_GamePlay.IsLastBossInMap(level));
 	}
 }

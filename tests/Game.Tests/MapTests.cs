@@ -23,6 +23,7 @@ public class MapTests : Session
 	static GameObject Obj(string name) { try { return Host.Find(name); } catch (ArgumentException) { return null; } }
 	static Vector3 Pos(string name) { return Host.Find(name).transform.position; }
 	static float Alpha(string name) { return Host.Find(name).GetComponent<Graphic>().color.a; }
+	static string Stone(int level) { return Host.Find("level_" + level + "/Level/Stone").GetComponent<SkeletonAnimation>().skeletonDataAsset.name; }
 	static int Timer(string show) { Match m = Regex.Match(show, @"Timer: (\d+):(\d+)"); return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value); }
 	void NoErrors() { Assert.Empty(Engine.Errors); }
 
@@ -45,6 +46,7 @@ public class MapTests : Session
 		string o = Map(1, "LastLevel", 1);
 		Assert.Contains("/level_30/Level/Text_Level: 30", o);
 		Assert.Null(Obj("level_31"));
+		Assert.Equal("LevelStone LevelBoss LevelBoss", Stone(10) + " " + Stone(29) + " " + Stone(30));
 		Assert.NotNull(Obj("lock_0"));
 		Assert.Same(Host.Find("level_1").transform, Host.Find("Step").transform.parent);
 		RectTransform view = (RectTransform)Host.Find("View").transform;
@@ -136,7 +138,9 @@ public class MapTests : Session
 	{
 		Map(1, "LastLevel", 8, "OpenNewLevel", 1, "LastLevelLocked", 1, "MapLevel", 7);
 		Assert.Same(Host.Find("level_7").transform, Host.Find("Step").transform.parent);
-		Assert.Contains("url: " + M_Functions.APPURL, Run("click Fabulous", "wait 3"));
+		string o = Run("click Fabulous", "click Fabulous", "wait 3", "show");
+		Assert.Single(Regex.Matches(o, "url: " + Regex.Escape(M_Functions.APPURL)));
+		Assert.Contains("Heart_Text: 4", o);
 		Assert.Null(Obj("Popup_Fabulous(Clone)"));
 		Assert.Same(Host.Find("level_8").transform, Host.Find("Step").transform.parent);
 		Map(1, "LastLevel", 17, "OpenNewLevel", 1, "MapLevel", 16);
@@ -191,12 +195,14 @@ public class MapTests : Session
 		Map(1, "LastLevel", 31);
 		Assert.Null(Obj("lock_0"));
 		Assert.NotNull(Obj("level_31"));
-		Map(1, "LastLevel", 31, "OpenNewLevel", 1, "LastLevelLocked", 1, "MapLevel", 30);
+		Map(1, "LastLevel", 31, "OpenNewLevel", 1, "LastLevelLocked", 1, "TurnNextLevel", 1, "MapLevel", 31);
 		Assert.NotNull(Obj("Popup_Fabulous(Clone)"));
 		Assert.NotNull(Obj("lock_0"));
 		Run("click Button_Close", "wait 2");
 		Assert.Null(Obj("lock_0"));
-		Run("wait 3");
+		string o = Run("wait 3", "show");
+		Assert.Contains("Heart_Text: 4", o);
+		Assert.Contains("Text_Level: Level 31", o);
 		Assert.NotNull(Obj("level_40"));
 		Assert.Same(Host.Find("level_31").transform, Host.Find("Step").transform.parent);
 		Assert.False(M_GameData.GetIsLastLevelLocked());
