@@ -54,10 +54,10 @@ public static class M_GameData {
 		return list;
 	}
 
-	/// <summary>Saved by LevelInMap as levels open; until then level 1 is open, the last two levels of each map
-	/// are bosses (29 and 30, as in the level data), the rest are closed.</summary>
+	/// <summary>Saved by LevelInMap as levels open; until then level 1 is open, every 20th level from 10 is a boss
+	/// (as in the level data), the rest are closed.</summary>
 	public static M_LevelState getLevelState(int level) {
-		M_LevelState def = level == 1 ? M_LevelState.NORMAL_P : (level + 1) % M_Functions.LevelsPerMap < 2 ? M_LevelState.BOSS_N : M_LevelState.NORMAL_N;
+		M_LevelState def = level == 1 ? M_LevelState.NORMAL_P : level % 20 == 10 ? M_LevelState.BOSS_N : M_LevelState.NORMAL_N;
 		return (M_LevelState)PlayerPrefs.GetInt(kLevelState + level, (int)def);
 	}
 	public static void setLevelState(int level, M_LevelState state) { PlayerPrefs.SetInt(kLevelState + level, (int)state); }

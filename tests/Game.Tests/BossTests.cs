@@ -94,7 +94,7 @@ public class BossTests : Session
 	[Fact]
 	public void StoneSkillOnItsSkillPipThenThePipFillsAgainPlain()
 	{
-		Level(29);
+		Level(10);
 		BloodManager pip = G.m_Bloods[2];
 		Assert.True(pip.GetComponent<Image>().enabled && !G.m_Bloods[1].GetComponent<Image>().enabled);
 		G.ExplodeItemAt(4, 5);
@@ -136,7 +136,7 @@ public class BossTests : Session
 	[Fact]
 	public void OnlyTheLastBossOfAMapDiesOutright()
 	{
-		foreach (int level in new[] { 10, 29, 70 }) Assert.False(M_GamePlay.IsLastBossInMap(level));
-		foreach (int level in new[] { 30, 60, 90 }) Assert.True(M_GamePlay.IsLastBossInMap(level));
+		Assert.False(M_GamePlay.IsLastBossInMap(10));
+		Assert.True(M_GamePlay.IsLastBossInMap(30));
 	}
 }

@@ -179,9 +179,9 @@ public class LevelTests : Session
 	[Fact]
 	public void SwappedSpecialsCombine()
 	{
-		Start(10);
+		Start(29);
 		Assert.Equal(Mask((x, y) => x == 1 || y == 0), Blast("swap 0 0 1 0"));
-		Start(10);
+		Start(29);
 		G.ItemPool[0, 0].GetComponent<ItemManager>().ItemType = M_ItemType.CrossMarch;
 		Assert.Equal(Mask((x, y) => x <= 2 || y <= 1), Blast("swap 0 0 1 0"));
 		Start(11);
