@@ -5,23 +5,23 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public delegate void TweenCallback();
-	public delegate T DOGetter<out T>();
-	public delegate void DOSetter<in T>(T pNewValue);
-
 	public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, OutExpo, InBack, OutBack, InOutBack }
 	public enum PathType { CatmullRom }
 	public enum PathMode { Full3D }
 
-	public class Tween
+	// One running tween: what DOTween.To and the shortcuts return.
+	public class Run
 	{
 		internal UnityEngine.Object target;
 		internal float duration, elapsed;
 		internal Ease ease = Ease.OutQuad;
-		internal TweenCallback onComplete;
+		internal Action onComplete;
 		internal Func<Action<float>> startup;
 		Action<float> apply;
 		internal bool done;
+
+		public Run SetEase(Ease e) { ease = e; return this; }
+		public Run OnComplete(Action action) { onComplete = action; return this; }
 
 		// Returns false once the tween is over (finished, or its target destroyed).
 		internal bool Step(float dt)
@@ -63,67 +63,62 @@ namespace DG.Tweening
 		}
 	}
 
-	public class Tweener : Tween { }
-
 	public static class DOTween
 	{
-		static readonly List<Tween> tweens = new List<Tween>();
+		static readonly List<Run> tweens = new List<Run>();
 		static bool hooked;
 
-		internal static Tweener Add(UnityEngine.Object target, float duration, Func<Action<float>> startup)
+		static Run Add(UnityEngine.Object target, float duration, Func<Action<float>> startup)
 		{
 			if (!hooked) { hooked = true; Engine.TweenUpdate += Update; }
-			Tweener t = new Tweener { target = target, duration = duration, startup = startup };
+			Run t = new Run { target = target, duration = duration, startup = startup };
 			tweens.Add(t);
 			return t;
 		}
 
 		static void Update(float dt)
 		{
-			foreach (Tween t in tweens.ToArray())
+			foreach (Run t in tweens.ToArray())
 				try { if (!t.Step(dt)) tweens.Remove(t); }
 				catch (Exception x) { tweens.Remove(t); Engine.Fail(x); }
 		}
 
-		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+		public static Run To(Func<float> getter, Action<float> setter, float endValue, float duration)
 		{
 			return Add(null, duration, () => { float a = getter(); return k => setter(k == 1f ? endValue : a + (endValue - a) * k); });
 		}
-	}
 
-	public static class ShortcutExtensions
-	{
 		static Vector3 L(Vector3 a, Vector3 b, float k) { return k == 1f ? b : a + (b - a) * k; }
 
-		public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
+		public static Run DOMove(this Transform t, Vector3 endValue, float duration)
 		{
-			return DOTween.Add(t, duration, () => { Vector3 a = t.position; return k => t.position = L(a, endValue, k); });
+			return Add(t, duration, () => { Vector3 a = t.position; return k => t.position = L(a, endValue, k); });
 		}
 
-		public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
+		public static Run DOLocalMoveY(this Transform t, float endValue, float duration)
 		{
-			return DOTween.Add(t, duration, () =>
+			return Add(t, duration, () =>
 			{
 				float a = t.localPosition.y;
 				return k => { Vector3 p = t.localPosition; p.y = k == 1f ? endValue : a + (endValue - a) * k; t.localPosition = p; };
 			});
 		}
 
-		public static Tweener DOScale(this Transform t, float endValue, float duration) { return t.DOScale(Vector3.one * endValue, duration); }
-		public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+		public static Run DOScale(this Transform t, float endValue, float duration) { return t.DOScale(Vector3.one * endValue, duration); }
+		public static Run DOScale(this Transform t, Vector3 endValue, float duration)
 		{
-			return DOTween.Add(t, duration, () => { Vector3 a = t.localScale; return k => t.localScale = L(a, endValue, k); });
+			return Add(t, duration, () => { Vector3 a = t.localScale; return k => t.localScale = L(a, endValue, k); });
 		}
 
-		public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration)
+		public static Run DOColor(this SpriteRenderer r, Color endValue, float duration)
 		{
-			return DOTween.Add(r, duration, () => { Color a = r.color; return k => r.color = k == 1f ? endValue : a + (endValue - a) * k; });
+			return Add(r, duration, () => { Color a = r.color; return k => r.color = k == 1f ? endValue : a + (endValue - a) * k; });
 		}
 
 		// Moves through the points from the current position, at about constant speed along the path.
-		public static Tweener DOPath(this Transform t, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
+		public static Run DOPath(this Transform t, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
 		{
-			return DOTween.Add(t, duration, () =>
+			return Add(t, duration, () =>
 			{
 				List<Vector3> p = new List<Vector3> { t.position };
 				p.AddRange(path);
@@ -146,9 +141,9 @@ namespace DG.Tweening
 		static readonly System.Random rnd = new System.Random(1);
 
 		// Shakes the scale through vibrato*duration random offsets (fading if fadeOut), ending on the start scale.
-		public static Tweener DOShakeScale(this Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
+		public static Run DOShakeScale(this Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
 		{
-			Tweener tw = DOTween.Add(t, duration, () =>
+			Run tw = Add(t, duration, () =>
 			{
 				Vector3 a = t.localScale;
 				int n = Math.Max(2, (int)(vibrato * duration));
@@ -172,11 +167,5 @@ namespace DG.Tweening
 			tw.ease = Ease.Linear;
 			return tw;
 		}
-	}
-
-	public static class TweenSettingsExtensions
-	{
-		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 }

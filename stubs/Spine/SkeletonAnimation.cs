@@ -9,7 +9,7 @@ using UnityEngine;
 public class SkeletonDataAsset : ScriptableObject
 {
 	static readonly Dictionary<string, SkeletonDataAsset> cache = new Dictionary<string, SkeletonDataAsset>();
-	SkeletonData data;
+	internal SkeletonData data;
 
 	// Reads src/Resources/Spine/NAME.json: {"animations":{"RC":{"duration":1.0,"events":[{"name":"e","time":0.5}]}}}.
 	public static SkeletonDataAsset Get(string name)
@@ -42,8 +42,6 @@ public class SkeletonDataAsset : ScriptableObject
 		j = j[key];
 		return j.IsDouble ? (float)(double)j : j.IsLong ? (long)j : (int)j;
 	}
-
-	public SkeletonData GetSkeletonData(bool quiet) { return data ?? (data = new SkeletonData()); }
 }
 
 public class SkeletonRenderer : MonoBehaviour
@@ -58,7 +56,10 @@ public class SkeletonRenderer : MonoBehaviour
 	// Also stale when made before its data asset was set (a builder sets it right after AddComponent).
 	protected bool Stale { get { return _skeleton == null || usedAsset == null && skeletonDataAsset != null; } }
 
-	protected SkeletonData Data { get { return skeletonDataAsset == null ? new SkeletonData() : skeletonDataAsset.GetSkeletonData(false); } }
+	protected SkeletonData Data
+	{
+		get { return skeletonDataAsset == null ? new SkeletonData() : skeletonDataAsset.data ?? (skeletonDataAsset.data = new SkeletonData()); }
+	}
 
 	public virtual void Reset()
 	{

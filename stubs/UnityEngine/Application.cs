@@ -10,10 +10,6 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(index, true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(Engine.SceneIndex(name), true); }
 
-		public static void OpenURL(string url)
-		{
-			Engine.LastURL = url;
-			Engine.Out.WriteLine("url: " + url);
-		}
+		public static void OpenURL(string url) { Engine.Out.WriteLine("url: " + url); }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30;
 		public static TextWriter Out = Console.Out;
 		public static List<string> Errors = new List<string>();
-		public static string LastURL { get; internal set; }
 		public static string SceneName { get; private set; }
 		public static event Action<string> SceneLoaded;
 		public static event Action<float> TweenUpdate, SkeletonUpdate;
@@ -277,7 +276,7 @@ namespace UnityEngine
 			loadOp = null;
 			building = mouseDown = false;
 			mouse = Vector3.zero;
-			LastURL = SceneName = null;
+			SceneName = null;
 		}
 	}
 }

@@ -1,11 +1,10 @@
-// Stands in for Unity's enums HideFlags, RenderMode and RuntimePlatform (Unity's values).
-using System;
-
+// Stands in for Unity's enums HideFlags, RenderMode and RuntimePlatform.
 namespace UnityEngine {
-	[Flags]
-	public enum HideFlags { HideInHierarchy = 1, HideAndDontSave = 61 }
+	// None: what a new object has.
+	public enum HideFlags { None, HideInHierarchy, HideAndDontSave }
 
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
+	// ScreenSpaceOverlay first: what a new Canvas has.
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
-	public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
+	public enum RuntimePlatform { WindowsEditor, Android }
 }

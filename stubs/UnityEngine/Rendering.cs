@@ -37,7 +37,7 @@ namespace UnityEngine {
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public Material() { }
 		public Material(Material source) {
-			name = source.name + " (Instance)";
+			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }

@@ -21,17 +21,14 @@ namespace UnityEngine.UI {
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 	}
 
-	public abstract class MaskableGraphic : Graphic {
-	}
-
-	public class Text : MaskableGraphic {
+	public class Text : Graphic {
 		[SerializeField] string m_Text = "";
 		[SerializeField] Font m_Font;
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
 	}
 
-	public class Image : MaskableGraphic {
+	public class Image : Graphic {
 		[SerializeField] Sprite m_Sprite;
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		// Blank placeholder sprites carry no pixel size, so the rect keeps its size.
