@@ -10,7 +10,7 @@ namespace DG.Tweening
 	public enum PathMode { Full3D }
 
 	// One running tween: what DOTween.To and the shortcuts return.
-	public class Run
+	public class Motion
 	{
 		internal UnityEngine.Object target;
 		internal float duration, elapsed;
@@ -20,8 +20,8 @@ namespace DG.Tweening
 		Action<float> apply;
 		internal bool done;
 
-		public Run SetEase(Ease e) { ease = e; return this; }
-		public Run OnComplete(Action action) { onComplete = action; return this; }
+		public Motion SetEase(Ease e) { ease = e; return this; }
+		public Motion OnComplete(Action action) { onComplete = action; return this; }
 
 		// Returns false once the tween is over (finished, or its target destroyed).
 		internal bool Step(float dt)
@@ -65,37 +65,37 @@ namespace DG.Tweening
 
 	public static class DOTween
 	{
-		static readonly List<Run> tweens = new List<Run>();
+		static readonly List<Motion> tweens = new List<Motion>();
 		static bool hooked;
 
-		static Run Add(UnityEngine.Object target, float duration, Func<Action<float>> startup)
+		static Motion Add(UnityEngine.Object target, float duration, Func<Action<float>> startup)
 		{
 			if (!hooked) { hooked = true; Engine.TweenUpdate += Update; }
-			Run t = new Run { target = target, duration = duration, startup = startup };
+			Motion t = new Motion { target = target, duration = duration, startup = startup };
 			tweens.Add(t);
 			return t;
 		}
 
 		static void Update(float dt)
 		{
-			foreach (Run t in tweens.ToArray())
+			foreach (Motion t in tweens.ToArray())
 				try { if (!t.Step(dt)) tweens.Remove(t); }
 				catch (Exception x) { tweens.Remove(t); Engine.Fail(x); }
 		}
 
-		public static Run To(Func<float> getter, Action<float> setter, float endValue, float duration)
+		public static Motion To(Func<float> getter, Action<float> setter, float endValue, float duration)
 		{
 			return Add(null, duration, () => { float a = getter(); return k => setter(k == 1f ? endValue : a + (endValue - a) * k); });
 		}
 
 		static Vector3 L(Vector3 a, Vector3 b, float k) { return k == 1f ? b : a + (b - a) * k; }
 
-		public static Run DOMove(this Transform t, Vector3 endValue, float duration)
+		public static Motion DOMove(this Transform t, Vector3 endValue, float duration)
 		{
 			return Add(t, duration, () => { Vector3 a = t.position; return k => t.position = L(a, endValue, k); });
 		}
 
-		public static Run DOLocalMoveY(this Transform t, float endValue, float duration)
+		public static Motion DOLocalMoveY(this Transform t, float endValue, float duration)
 		{
 			return Add(t, duration, () =>
 			{
@@ -104,19 +104,19 @@ namespace DG.Tweening
 			});
 		}
 
-		public static Run DOScale(this Transform t, float endValue, float duration) { return t.DOScale(Vector3.one * endValue, duration); }
-		public static Run DOScale(this Transform t, Vector3 endValue, float duration)
+		public static Motion DOScale(this Transform t, float endValue, float duration) { return t.DOScale(Vector3.one * endValue, duration); }
+		public static Motion DOScale(this Transform t, Vector3 endValue, float duration)
 		{
 			return Add(t, duration, () => { Vector3 a = t.localScale; return k => t.localScale = L(a, endValue, k); });
 		}
 
-		public static Run DOColor(this SpriteRenderer r, Color endValue, float duration)
+		public static Motion DOColor(this SpriteRenderer r, Color endValue, float duration)
 		{
 			return Add(r, duration, () => { Color a = r.color; return k => r.color = k == 1f ? endValue : a + (endValue - a) * k; });
 		}
 
 		// Moves through the points from the current position, at about constant speed along the path.
-		public static Run DOPath(this Transform t, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
+		public static Motion DOPath(this Transform t, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
 		{
 			return Add(t, duration, () =>
 			{
@@ -141,9 +141,9 @@ namespace DG.Tweening
 		static readonly System.Random rnd = new System.Random(1);
 
 		// Shakes the scale through vibrato*duration random offsets (fading if fadeOut), ending on the start scale.
-		public static Run DOShakeScale(this Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
+		public static Motion DOShakeScale(this Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
 		{
-			Run tw = Add(t, duration, () =>
+			Motion tw = Add(t, duration, () =>
 			{
 				Vector3 a = t.localScale;
 				int n = Math.Max(2, (int)(vibrato * duration));

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public static float FrameTime = 1f / 30;
 		public static TextWriter Out = Console.Out;
-		public static List<string> Errors = new List<string>();
 		public static string SceneName { get; private set; }
 		public static event Action<string> SceneLoaded;
 		public static event Action<float> TweenUpdate, SkeletonUpdate;
@@ -87,7 +86,6 @@ namespace UnityEngine
 		{
 			while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			Out.WriteLine("error: " + e);
-			Errors.Add(e.ToString());
 		}
 
 		internal static void Attach(GameObject go, Component c)
@@ -270,7 +268,6 @@ namespace UnityEngine
 			assets.Clear();
 			Resources.placeholders.Clear();
 			PlayerPrefs.DeleteAll();
-			Errors.Clear();
 			assetMode = 0;
 			loadIndex = downFrame = upFrame = -1;
 			loadOp = null;
