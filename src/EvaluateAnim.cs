@@ -10,6 +10,7 @@ public class EvaluateAnim : MonoBehaviour
     void Start()
     {
         m_aniamtion = GetComponent<SkeletonAnimation>();
+        m_aniamtion.state.End -= state_End;
         m_aniamtion.state.End += state_End;
         // With Chinese language, objects whose name starts with "Evaluate " switch to the ZW skin;
         // setup pose reapplies the slots for the new skin.
@@ -38,13 +39,13 @@ public class EvaluateAnim : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds another End handler, so a repeated call makes state_End run more than once
-    /// for the same end.
+    /// The End handler is taken off before it is added, so Start and repeated calls keep just one.
     /// </summary>
     private void startAnimaiton(string Name)
     {
         m_aniamtion = GetComponent<SkeletonAnimation>();
         m_aniamtion.state.SetAnimation(1, Name, false);
+        m_aniamtion.state.End -= state_End;
         m_aniamtion.state.End += state_End;
     }
 

@@ -127,6 +127,8 @@ public class LevelInMap : MonoBehaviour
                 LeveName = null;
                 StopName_Stone = M_Functions.Level_Normal_N_out;
                 m_Text_Level.color = Color_Normal_N;
+                // No intro plays, but the unlock and out animations still end in state_End.
+                m_AStone.state.End += new Spine.AnimationState.StartEndDelegate(this.state_End);
                 if (m_levelCount == M_GameData.getLastLevel())
                 {
                     // The locked marker for the current last level is hidden until UnLockLevel
@@ -334,6 +336,7 @@ public class LevelInMap : MonoBehaviour
         {
             case M_LevelState.BOSS_N:
                 M_GameData.setLevelState(m_levelCount, M_LevelState.BOSS_P);
+                StopName_Stone = M_Functions.Level_BOSS_P_out;
                 m_AStone.state.SetAnimation(4, M_Functions.Level_BOSS_unlock, false);
                 m_Text_Level.color = Color_Boss_P;
                 break;
@@ -342,6 +345,7 @@ public class LevelInMap : MonoBehaviour
                 // It is reactivated here because setLevel hid the locked last level.
                 base.gameObject.SetActive(true);
                 M_GameData.setLevelState(m_levelCount, M_LevelState.NORMAL_P);
+                StopName_Stone = M_Functions.Level_Normal_P_out;
                 m_AStone.state.SetAnimation(4, M_Functions.Level_Normal_unlock, false);
                 m_Text_Level.color = Color_Normal_P;
                 break;

@@ -290,6 +290,7 @@ public class StoneManager : MonoBehaviour
                 return;
             }
             isBlockChange = true;
+            isDerived = true;
             m_animation.state.SetAnimation(0, "baozha", false);
             // Order 120 draws the explosion above lower-ordered pieces. The object is destroyed
             // when "baozha" ends.

@@ -250,12 +250,7 @@ public class ToolManager : MonoBehaviour
     /// </summary>
     public void ReBackTool(bool isUsed = false)
     {
-
-        // A saved layer of 0 is never written back.
-        if (m_origLayer != 0)
-        {
-            m_renderer.sortingOrder = m_origLayer;
-        }
+        m_renderer.sortingOrder = m_origLayer;
 
         ResetAnimation();
         isActive = false;

@@ -122,6 +122,20 @@ public class BlockerTests : Session
 		Assert.Equal(Goal(0), G.GetComponentsInChildren<StoneManager>().Length);
 	}
 
+	// With level 22's seed the box at (4,4) breathes again 2.9 s after the start: a hit just before must still explode in full.
+	[Fact]
+	public void DeriveBoxStopsBreathingOnceHit()
+	{
+		Level(22);
+		StoneManager box = I(4, 4).GetComponent<StoneManager>();
+		Run("wait 2.7");
+		G.ExplodeItemAt(4, 4);
+		Run("wait 0.4");
+		Assert.False(box == null);
+		Run("wait 0.2");
+		Assert.True(box == null);
+	}
+
 	[Fact]
 	public void PearlShellOpensThenGivesItsPearl()
 	{

@@ -115,6 +115,7 @@ public class MapTests : Session
 		o = Run("wait 5", "show");
 		Assert.Equal(Pos("level_6") + Vector3.up * 40f, Pos("Joker"));
 		Assert.Same(Host.Find("level_2").transform, Host.Find("Step").transform.parent);
+		Assert.NotNull(Obj("level_2/Level/LevelImg"));
 		Assert.NotNull(Obj("level_1/Level/Star2"));
 		Assert.Null(Obj("level_1/Level/Star3"));
 		Assert.Contains("Heart_Text: 4", o);

@@ -43,6 +43,7 @@ public class ToolTests : Session
 		Assert.Equal("hammer_loop_active", Skin("Hammer").AnimationName);
 		Assert.Contains("state playing", Run("click Tool_Hammer/Button", "show"));
 		Assert.Equal("hammer_loop_normal", Skin("Hammer").AnimationName);
+		Assert.Equal(0, button.sortingOrder);
 		Run("click Tool_Hammer/Button");
 		string[,] b = Board();
 		Assert.Contains("log: tool Hammer at 4,4", Run("tap 4 4", "wait 0.6"));
