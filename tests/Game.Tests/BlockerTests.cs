@@ -1,4 +1,4 @@
-// Blockers (job 9): each family in its level through the program, then their rules.
+// Blockers: each family in its level through the program, then their rules.
 using System.Linq;
 using UnityEngine;
 using Xunit;

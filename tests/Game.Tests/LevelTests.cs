@@ -1,4 +1,4 @@
-// Level play through the start program (jobs 7 and 8), the match rules, cascades, refills, reshuffle, last step.
+// Level play through the start program, the match rules, cascades, refills, reshuffle, last step.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -96,7 +96,7 @@ public class LevelTests : Session
 	}
 
 	[Fact]
-	public void Job7_BoardFromDataSwapMatchesRefillsAndCountsSteps()
+	public void BoardFromDataSwapMatchesRefillsAndCountsSteps()
 	{
 		Start(5);
 		Assert.Equal(new[] { Even, "BVRYBVGYB", "RRORGYBVG" }, Rows().Skip(6));
@@ -113,7 +113,7 @@ public class LevelTests : Session
 	}
 
 	[Fact]
-	public void Job8_SquareIsMadeAndFiredAndAHintFollowsIdle()
+	public void SquareIsMadeAndFiredAndAHintFollowsIdle()
 	{
 		Start(8);
 		Assert.Contains("special SquareMarch at 1,1", Run("swap 2 1 1 1") + Settle());
