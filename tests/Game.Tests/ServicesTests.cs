@@ -16,8 +16,6 @@ public abstract class Parts : Session
 	protected static bool Has(string name) { return Engine.Roots.Any(g => g.name == name); }
 	protected static T Part<T>(GameObject root, string name) { return root.transform.FindChild("Scaler").FindChild(name).GetComponent<T>(); }
 	protected static Spine.AnimationState Anim(GameObject go) { return go.GetComponentInChildren<SkeletonAnimation>().state; }
-
-	/// <summary>Map -> level 2's start popup -> Play -> the level.</summary>
 }
 
 public class ServicesTests : Parts
