@@ -60,8 +60,7 @@ public static class Prefabs
 	public static GameObject Camera()
 	{
 		GameObject cam = Build.Obj("Main Camera", null, typeof(Camera));
-		Camera c = cam.GetComponent<Camera>();
-		c.orthographicSize = 960;
+		cam.GetComponent<Camera>().orthographicSize = 960;
 		cam.transform.position = new Vector3(0, 0, -10);
 		cam.AddComponent<CameraAdjust>();
 		return cam;

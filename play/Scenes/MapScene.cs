@@ -50,8 +50,7 @@ public static class MapScene
 		SkeletonAnimation joker = B.Skeleton("Joker", view, "Joker");
 		joker.gameObject.AddComponent<RectTransform>();
 		joker.gameObject.AddComponent<Map_GiftJoker>();
-		GameObject shot = B.Image("ScreenShot", scaler).gameObject;
-		shot.SetActive(false);
+		B.Image("ScreenShot", scaler).gameObject.SetActive(false);
 
 		MapsManager m = canvas.AddComponent<MapsManager>();
 		B.Set(m, "_glbScaleTrans", scale);
