@@ -489,7 +489,7 @@ public partial class M_GamePlay : MonoBehaviour {
 					}
 				}else{
 					//读条完毕后，如果还有飞机存在，直接跳过检查
-					if(m_leveManager.getSteps() == 0 && (int)flyItems.Count > 0){
+					if(m_leveManager.getSteps() == 0 && flyItems.Count > 0){
 						return;
 					}
 
