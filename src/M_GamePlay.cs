@@ -354,8 +354,7 @@ public partial class M_GamePlay : MonoBehaviour {
 	void Start () {
 		Glb<Aux_UnityAndroid>.Inst.hideAdNative ();
 		isScoreched = true;
-		GameObject temp = Instantiate(LoadingCanvas, Vector2.zero, Quaternion.identity) as GameObject;
-		temp.GetComponent<LoadingManager>().endLoading();
+		(Instantiate(LoadingCanvas, Vector2.zero, Quaternion.identity) as GameObject).GetComponent<LoadingManager>().endLoading();
 		m_marchManager = MarchManager.Instance;
 		m_moveEffectManager = MoveEffectManager.Instance;
 		m_leveManager = LevelManager.Instance;
@@ -874,7 +873,7 @@ public partial class M_GamePlay : MonoBehaviour {
 					{
 						return;
 					}
-					GameObject temp = Instantiate(BuyMoves, Vector2.zero, Quaternion.identity) as GameObject;
+					Instantiate(BuyMoves, Vector2.zero, Quaternion.identity);
 					return;
 				}
 				else
@@ -882,7 +881,7 @@ public partial class M_GamePlay : MonoBehaviour {
 					m_gameState = M_GameState.gameOver;
 					//过关失败
 					Glb<SndMgr>.Inst.stopBgm(true);
-					GameObject temp = Instantiate(m_PopupCanvas_Fail, Vector2.zero, Quaternion.identity) as GameObject;
+					Instantiate(m_PopupCanvas_Fail, Vector2.zero, Quaternion.identity);
 					return;
 				}
 			}
