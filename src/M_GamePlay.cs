@@ -688,21 +688,21 @@ public partial class M_GamePlay : MonoBehaviour {
 							
 							for(int i = FlyClowns.Count - 1, m = FlyClowns.Count; i >= 0; i--)
 							{
-								int currentColumn = FlyClowns[i].Y;
-								int currentLine = FlyClowns[i].X;
-								currentY = currentColumn;
+								int currentRow = FlyClowns[i].Y;
+								int currentColumn = FlyClowns[i].X;
+								currentY = currentRow;
 								
-								int topline = m_leveManager.ColumnTopLine[currentLine];
+								int topline = m_leveManager.ColumnTopLine[currentColumn];
 								while(true)
 								{
 									// A balloon that is at its column's top line, or whose upper
 									// floor can't move, can't rise and is dropped from this round.
-									if(currentY >= topline || !FloorPool[currentLine, currentY + 1].CanMove)
+									if(currentY >= topline || !FloorPool[currentColumn, currentY + 1].CanMove)
 									{
 										FlyClowns.RemoveAt(i);
 										break;
 									}
-									ItemUp = ItemPool[currentLine, currentY + 1].GetComponent<ItemManager>();
+									ItemUp = ItemPool[currentColumn, currentY + 1].GetComponent<ItemManager>();
 									//如果上方是气球直接进行下一次循环
 									if(ItemUp.ItemType == M_ItemType.CookieClown)
 									{
@@ -726,12 +726,12 @@ public partial class M_GamePlay : MonoBehaviour {
 										// Several balloons in a column share the one non-balloon
 										// tile above them; that tile gets every balloon's cell
 										// added to its drop path.
-										Pathes[Ys.FindIndex((ItemManager S) => S == ItemUp)].Add(new Vector3(currentLine, currentColumn));
+										Pathes[Ys.FindIndex((ItemManager S) => S == ItemUp)].Add(new Vector3(currentColumn, currentRow));
 										break;
 									}
 									//添加地最下方气球记录至Ys
 									List<Vector3> pos = new List<Vector3>();
-									pos.Add(new Vector3(currentLine, currentColumn));
+									pos.Add(new Vector3(currentColumn, currentRow));
 									Ys.Add(ItemUp);
 									Pathes.Add(pos);
 									break;
