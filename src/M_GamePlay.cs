@@ -493,7 +493,7 @@ public partial class M_GamePlay : MonoBehaviour {
 					}
 
 					if(ActiveIceCreams.Count > 0){
-						int c = 0, o = ActiveIceCreams.Count;
+						int c = 0;
 						foreach(StoneManager m_manager in ActiveIceCreams)
 						{
 							// The first ice cream blasts at once; the rest get a random 0–0.3 s
@@ -523,7 +523,7 @@ public partial class M_GamePlay : MonoBehaviour {
 						return;
 					}
 					if(ActiveHens.Count > 0){
-						int c = 0, o = ActiveHens.Count;
+						int c = 0;
 						foreach(StoneManager m_manager in ActiveHens)
 						{
 							if(c++ > 0)
@@ -686,7 +686,7 @@ public partial class M_GamePlay : MonoBehaviour {
 							List<ItemManager> Ys = new List<ItemManager>();
 							List<List<Vector3>> Pathes = new List<List<Vector3>>();
 							
-							for(int i = FlyClowns.Count - 1, m = FlyClowns.Count; i >= 0; i--)
+							for(int i = FlyClowns.Count - 1; i >= 0; i--)
 							{
 								int currentRow = FlyClowns[i].Y;
 								int currentColumn = FlyClowns[i].X;
@@ -739,7 +739,7 @@ public partial class M_GamePlay : MonoBehaviour {
 							}
 							print("气球=> 掉落元件数：" + Ys.Count + "/" + Pathes.Count + "  气球数：" + FlyClowns.Count);
 							if(Pathes.Count > 0){
-								for(int i = FlyClowns.Count - 1, n = FlyClowns.Count; i >=0;i--)
+								for(int i = FlyClowns.Count - 1; i >=0;i--)
 								{
 									ItemManager Item = FlyClowns[i];
 									Item.CookieClownFly();
@@ -762,7 +762,6 @@ public partial class M_GamePlay : MonoBehaviour {
 									}, UnityEngine.Random.Range(0.35f, 0.45f));
 								}
 								for(int i = 0, j = Ys.Count; i < j; i++){
-									int k = Ys.Count;
 									ItemManager Item = Ys[i];
 									Vector3[] path = new Vector3[Pathes[i].Count];
 									for(int m = 0, x = path.Length; m < x; m++)
@@ -799,7 +798,7 @@ public partial class M_GamePlay : MonoBehaviour {
 					if(!isPearlCloseChecked){
 						isPearlCloseChecked = true;
 						// Walked backwards so removing destroyed shells keeps the indexes valid.
-						for (int i = PearlShells.Count, j = PearlShells.Count - 1; j >= 0; j--)
+						for (int j = PearlShells.Count - 1; j >= 0; j--)
 						{
 
 							if(PearlShells[j] == null)
