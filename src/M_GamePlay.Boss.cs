@@ -37,14 +37,14 @@ public partial class M_GamePlay {
 			}
 		}
 		SetBossAt(x0, y0);
-		GameObject boss = Instantiate(m_BossPrefab) as GameObject;
+		GameObject boss = Instantiate(m_BossPrefab);
 		boss.transform.SetParent(m_transform, false);
 		boss.transform.localPosition = CellPos(m_BossCenter.x, m_BossCenter.y);
 		if (m_BossData.ContainsKey("skillBlood"))
 			foreach (JsonData i in m_BossData["skillBlood"]) m_SkillBloods.Add((int)i);
 		int n = (int)m_BossData["blood"];
 		for (int i = 0; i < n; i++) {
-			GameObject pip = Instantiate(m_BloodPrefab) as GameObject;
+			GameObject pip = Instantiate(m_BloodPrefab);
 			pip.transform.SetParent(m_BloodBar, false);
 			pip.GetComponent<RectTransform>().anchoredPosition = new Vector2((i - (n - 1) / 2f) * 90, 0);
 			m_Bloods.Add(pip.GetComponent<BloodManager>());

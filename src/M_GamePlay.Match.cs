@@ -83,7 +83,7 @@ public partial class M_GamePlay {
 
 	GameObject CreateItem(GameObject prefab, int x, int y, Vector3 pos)
 	{
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		go.transform.SetParent(m_transform, false);
 		go.transform.localPosition = pos;
 		ItemManager im = go.GetComponent<ItemManager>();
@@ -122,7 +122,7 @@ public partial class M_GamePlay {
 		for (int k = 0; k < DropSpeeds.Length; k++) DropSpeeds[k] = minDropSpeed;
 		for (int x = 0; x < 9; x++) {
 			for (int y = 0; y < 9; y++) {
-				GameObject floor = Instantiate(m_Floors[(x + y) % m_Floors.Length]) as GameObject;
+				GameObject floor = Instantiate(m_Floors[(x + y) % m_Floors.Length]);
 				floor.transform.SetParent(m_transform, false);
 				floor.transform.localPosition = CellPos(x, y) + Vector3.forward * 10;
 				SquareManager sq = floor.GetComponent<SquareManager>();
