@@ -354,9 +354,9 @@ public partial class M_GamePlay {
 	}
 
 	//横向(或纵向)的若干行
-	void AddLines(List<Vector2> cells, int x, int y, int from, int to, bool column)
+	void AddLines(List<Vector2> cells, int x, int y, int extra, int count, bool column)
 	{
-		for (int w = -from; w < to + from; w++)
+		for (int w = -extra; w < count + extra; w++)
 			for (int k = 0; k < 9; k++)
 				cells.Add(column ? new Vector2(x + w, k) : new Vector2(k, y + w));
 	}
