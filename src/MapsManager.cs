@@ -263,8 +263,8 @@ public class MapsManager : MonoBehaviour {
 				curBgCloud.SetStartPos ();
 				// Sorting order falls two per segment, so lower segments draw above higher ones.
 				// The joker in Awake uses orderLen + 2 so it draws above every cloud.
-				int aa = orderLen - (index / _cloudSegLen) * 2;
-				curBgCloud.initMapStyle(mapStyle, aa);
+				int sortingOrder = orderLen - (index / _cloudSegLen) * 2;
+				curBgCloud.initMapStyle(mapStyle, sortingOrder);
 				bgCloudList.Add(curBgCloud);
 				
 				if(mapStyle._exCloudPfbs.Length > 0) {
@@ -284,7 +284,7 @@ public class MapsManager : MonoBehaviour {
 
 		Transform tsfStayCloud = null;
 		Transform tsfEndCloud = null;
-		int ffEnd = endLevel / _cloudSegLen;
+		int endSegment = endLevel / _cloudSegLen;
 		_btnLevelTransList = new List<Transform>(Vals.Inst._totalLevelCount);
 		for (int i = 0; i < Vals.Inst._totalLevelCount; i++) {
 
@@ -297,9 +297,9 @@ public class MapsManager : MonoBehaviour {
 			(tsfBtn as RectTransform).anchoredPosition = Vector2.zero;
 
 			// tsfEndCloud is the cloud holding the first level of the segment after endLevel's
-			// segment, and it sets how far the view may scroll. Example: endLevel 40 with ffEnd 1
+			// segment, and it sets how far the view may scroll. Example: endLevel 40 with endSegment 1
 			// gives i = 59, since (59+1)/30 = 2.
-			if (tsfEndCloud == null && (i + 1) / _cloudSegLen > ffEnd) {
+			if (tsfEndCloud == null && (i + 1) / _cloudSegLen > endSegment) {
 				tsfEndCloud = tsfSlot.parent; // 出现的下一个防撞区域
 			}
 			else if (i == endLevel) {
@@ -354,20 +354,20 @@ public class MapsManager : MonoBehaviour {
 			i += _cloudSegLen;
 		}
 		// Step站点位置(有可能等于_totalLevelCount，但其在count内的站点一定)
-		Transform tsfStepStayCloud = _btnLevelTransList[stayLevel];
+		Transform tsfStepStayBtn = _btnLevelTransList[stayLevel];
 		Transform tsfStep = Step.transform;
 		// When every level is cleared, the step marker sits on the last button.
 		if (M_GameData.getLastLevel() > Vals.Inst._totalLevelCount) {
 			tsfStep.SetParent(_btnLevelTransList[Vals.Inst._totalLevelCount-1]);
 			tsfStep.localPosition = Vector3.zero;
 		} else {
-			tsfStep.SetParent(tsfStepStayCloud);
+			tsfStep.SetParent(tsfStepStayBtn);
 			tsfStep.localPosition = Vector3.zero;
 			Step.transform.SetAsLastSibling();
 		}
 
 		// 根云下移距离, 最大预测位置 = 主体中心位置 + 半高 + 额外偏移
-		float heightMax = 2800.0f;
+		float heightMin = 2800.0f;
 		float heightView = 4000.0f;
 		float heightEndLine = 1945.6f;
 		float heightShow = curBgCloud.transform.localPosition.y + curBgCloud.getHeightHalf () + 1792.0f;
@@ -385,8 +385,8 @@ public class MapsManager : MonoBehaviour {
 		// Makes the view taller on screens narrower than 1080x1920. Example: a 1080x2340 screen
 		// gives (2340/1080/1920*1080 - 1)*1000, about 219 units extra.
 		heightView += (((float)Screen.height / (float)Screen.width) / 1920.0f * 1080.0f - 1.0f) * 1000.0f;
-		if (heightView < heightMax) {
-			heightView = heightMax;
+		if (heightView < heightMin) {
+			heightView = heightMin;
 		}
 
         _viewRootTrans.GetComponent<RectTransform> ().sizeDelta = new Vector2 (0f, heightView+30f);
@@ -398,7 +398,7 @@ public class MapsManager : MonoBehaviour {
         // Button localPosition sits under attach point under cloud, so adding both parents' y
         // gives the button's y in cloud-root space. It is clamped 1400 from each end so the marker
         // starts on screen.
-        float stepPosY = tsfStepStayCloud.parent.localPosition.y + tsfStepStayCloud.parent.parent.localPosition.y + Vals.Inst._initStepOffect;
+        float stepPosY = tsfStepStayBtn.parent.localPosition.y + tsfStepStayBtn.parent.parent.localPosition.y + Vals.Inst._initStepOffect;
 		stepPosY = Mathf.Max(1400.0f, stepPosY);
 		stepPosY = Mathf.Min(stepPosY, heightView-1400.0f);
 		_viewRootTrans.localPosition = (new Vector2(0.0f, -stepPosY));
@@ -508,10 +508,10 @@ public class MapsManager : MonoBehaviour {
 		Map_BgCloud btnCloud = btnTrans.GetComponent<Map_BtnLevel>().rwOnCloud;
 		this._giftJoker.rTrans.position = pos;
 		this._giftJoker.rTrans.SetParent(btnCloud.transform);
-		Vector3 ppp = this._giftJoker.GetComponent<RectTransform>().anchoredPosition;
-		ppp.z = 0.0f;
-		ppp.y += 40.0f;
-		this._giftJoker.GetComponent<RectTransform>().anchoredPosition = ppp;
+		Vector3 anchoredPos = this._giftJoker.GetComponent<RectTransform>().anchoredPosition;
+		anchoredPos.z = 0.0f;
+		anchoredPos.y += 40.0f;
+		this._giftJoker.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
 		// Scales the joker up by the inverse of the minimum map image scale.
 		this._giftJoker.rTrans.localScale = Vector3.one / Vals.Inst._mapImgScale._min;
 		this._giftJoker.rState.SetAnimation(0, "XH", true);
