@@ -278,8 +278,7 @@ public class MapsManager : MonoBehaviour {
 					exDir = !exDir;
 				}
 			}
-			Transform tsfSlot = curBgCloud.getAttachPt(index - cloudSlotStart);
-			return tsfSlot;
+			return curBgCloud.getAttachPt(index - cloudSlotStart);
 		};
 
 		Transform tsfStayCloud = null;
@@ -558,8 +557,7 @@ public class MapsManager : MonoBehaviour {
 		// at the button before the new one and is reparented once it arrives, so it then follows
 		// scrolling.
 		if (((newLevel - preLevelInMap) > 1)) {
-			Vector3 cr = _btnLevelTransList[newLevel - 2].position;
-            Step.transform.position = cr;
+            Step.transform.position = _btnLevelTransList[newLevel - 2].position;
             float _duration = 1.3f;
             if (M_GameData.getIsOpenNewLevel())
                 _duration = 2f;
