@@ -200,7 +200,7 @@ public class MapsManager : MonoBehaviour {
 				// A lock cloud and a split line fall only on segment boundaries (30, 60, ...) and
 				// only within 30 levels past the last reached level. Example: last level 35 gives
 				// boundaries 30 and 60, but not 90.
-				if (index > 0 && 0 == index % _cloudSegLen && index - M_GameData.getLastLevel() < 30) {
+				if (index > 0 && 0 == index % _cloudSegLen && index - M_GameData.getLastLevel() < _cloudSegLen) {
 					float yLock = (cloudStartY + Vals.Inst._mapCloudDis) - 120.0f;
 					// Boundaries the player has already passed get no lock cloud, yet still add a
 					// split line so the style fades keep lining up with the segments.
@@ -319,7 +319,7 @@ public class MapsManager : MonoBehaviour {
 			// This gives the first index of the segment after the one holding the current level.
 			// Example: last level 35 with no new unlock gives 34/30*30+30 = 60, so buttons 60 and
 			// up stay hidden outside test mode.
-			lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt (M_GameData.getIsOpenNewLevel())) / 30) * 30 + 30;
+			lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt (M_GameData.getIsOpenNewLevel())) / _cloudSegLen) * _cloudSegLen + _cloudSegLen;
 			if (i >= lastShowBtnIndex && !M_Functions.IsTestMod) {
 				objBtn.gameObject.SetActive (false);
 			}
@@ -544,8 +544,8 @@ public class MapsManager : MonoBehaviour {
 			objLock.GetComponent<Map_LockCloud>().CloudOut();
 			yield return new WaitForSeconds(1.8f);
 			_lockClouds.RemoveAt(0);
-			int lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt (M_GameData.getIsOpenNewLevel())) / 30) * 30 + 30;
-			for(int i=0;i<30 && lastShowBtnIndex + i < _btnLevelTransList.Count;i++){
+			int lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt (M_GameData.getIsOpenNewLevel())) / _cloudSegLen) * _cloudSegLen + _cloudSegLen;
+			for(int i=0;i<_cloudSegLen && lastShowBtnIndex + i < _btnLevelTransList.Count;i++){
 				if (_btnLevelTransList [lastShowBtnIndex + i] != null) {
 					_btnLevelTransList [lastShowBtnIndex + i].gameObject.SetActive (true);
 				}
