@@ -203,8 +203,7 @@ public class HeadInMap : MonoBehaviour
 			LifeUnlimitedImage.SetActive(true);
 			AddHeart_Image.SetActive(false);
 			
-			string m_LefeTimeUnlimited=M_GameData.GetLifeUnlimitedTime();
-			m_Timer.text=m_LefeTimeUnlimited;
+			m_Timer.text=M_GameData.GetLifeUnlimitedTime();
 				
 			isTimerStart=true;
 			int LifeUnlimitedRestTime=M_GameData.GetLifeUnlimitedTimeLeft();
