@@ -240,9 +240,9 @@ public class HeadInMap : MonoBehaviour
 		// Refreshes the stored lives before reading them so refills earned while away are counted.
 		M_GameData.UpdateHeart();
 		
-		int m_heartTemp=M_GameData.getHeart();
+		int heartCount=M_GameData.getHeart();
 		
-		if(m_heartTemp==M_Functions.MaxHeartCount)
+		if(heartCount==M_Functions.MaxHeartCount)
 		{
 			m_Timer.text=LanguageManager.GetInstance().GetGameText(LanguageText.Full); 
 			isTimerStart=false;
@@ -258,19 +258,19 @@ public class HeadInMap : MonoBehaviour
 		}
 		
 		
-		m_heart.text=m_heartTemp.ToString();
+		m_heart.text=heartCount.ToString();
 		// A rise in lives on a locked last level plays the heart effect on the map after a short
 		// delay.
-		if(LastHeart!=m_heartTemp)
+		if(LastHeart!=heartCount)
 		{
-			if(m_heartTemp>LastHeart)
+			if(heartCount>LastHeart)
 			{
 				if(M_GameData.GetIsLastLevelLocked())
 					Common_Expand.delayCall(this,()=>{
 						MapsManager._inst.TryShowHeartUseEffect();
 					},0.001f);
 			}
-			LastHeart=m_heartTemp;
+			LastHeart=heartCount;
 		}
 		
 	}
