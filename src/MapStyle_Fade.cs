@@ -12,8 +12,8 @@ public class MapStyle_Fade
     private float _fadeInEnd;
     private float _fadeOutStart;
 
-    private Color _rColor = new Color(1, 1, 1, 1);
-    private Color _rColor1 = new Color(1, 1, 1, 1);
+    private Color _bgColor = new Color(1, 1, 1, 1);
+    private Color _curtainColor = new Color(1, 1, 1, 1);
 
 	/// <summary>
 	/// Fades happen over half of MapsManager.rChangeDis at each end, so from..to should span at
@@ -77,27 +77,27 @@ public class MapStyle_Fade
 				// drawn above it.
 				_bg.transform.SetAsLastSibling();
 				_curtain.transform.SetAsLastSibling();
-                _rColor.a = t;
-                _rColor1.a = t;
-                _bg.color = _rColor;
-                _curtain.color = _rColor1;
+                _bgColor.a = t;
+                _curtainColor.a = t;
+                _bg.color = _bgColor;
+                _curtain.color = _curtainColor;
 			}
             else if (scrollY > _fadeOutStart)
 			{
 
-                _rColor.a = 1;
+                _bgColor.a = 1;
                 // Only the curtain fades out; the background stays opaque until the next stretch
                 // covers it.
-                _rColor1.a = 1-(scrollY - _fadeOutStart)/(MapsManager.rChangeDis * 0.5f);
-                _bg.color = _rColor;
-                _curtain.color = _rColor1;
+                _curtainColor.a = 1-(scrollY - _fadeOutStart)/(MapsManager.rChangeDis * 0.5f);
+                _bg.color = _bgColor;
+                _curtain.color = _curtainColor;
 			}
             else
             {
-                _rColor.a = 1;
-                _rColor1.a = 1;
-                _bg.color = _rColor;
-                _curtain.color = _rColor1;
+                _bgColor.a = 1;
+                _curtainColor.a = 1;
+                _bg.color = _bgColor;
+                _curtain.color = _curtainColor;
             }
         }
 }
