@@ -111,9 +111,9 @@ public class LoadingManager : MonoBehaviour
     private void state_End(Spine.AnimationState state, int trackIndex)
     {
         // Dispatch is by the name of the animation that just ended on this track.
-        string str = state.GetCurrent(trackIndex).ToString();
+        string aniName = state.GetCurrent(trackIndex).ToString();
 
-        if (str == "RC")
+        if (aniName == "RC")
         {
             Action changeScene = () =>
             {
@@ -165,7 +165,7 @@ public class LoadingManager : MonoBehaviour
             // animation holds still on screen first.
             this.delayCall(changeScene, _stayTime);
         }
-        else if (str == "TC")
+        else if (aniName == "TC")
         {
             // Reaching the end of "TC" is the only place this overlay destroys itself.
             Destroy(base.gameObject);

@@ -97,11 +97,11 @@ public class PopupManager_Fabulous : MonoBehaviour
         Color color = Color.white;
         while (true)
         {
-            float val = m_canvasGroup.alpha;
-            color.r = val;
-            color.g = val;
-            color.b = val;
-            color.a = val;
+            float alpha = m_canvasGroup.alpha;
+            color.r = alpha;
+            color.g = alpha;
+            color.b = alpha;
+            color.a = alpha;
             giftRender.material.SetColor("_cColor", color);
 
             yield return null;

@@ -130,15 +130,15 @@ public class PopupManager_Victory : MonoBehaviour
 
         resGift = null;
 
-        int calVal = 0;
+        int packTotal = 0;
         for (int i = 0; i < giftList.Length; i++)
         {
             AdsGiftPack gif = giftList[i];
-            calVal += gif._level;
-            if (ownStar < calVal)
+            packTotal += gif._level;
+            if (ownStar < packTotal)
             {
                 resGift = gif;
-                giftStartBase = calVal - gif._level;
+                giftStartBase = packTotal - gif._level;
                 break;
             }
         }
@@ -148,7 +148,7 @@ public class PopupManager_Victory : MonoBehaviour
         if (resGift == null)
         {
             resGift = new AdsGiftPack();
-            int _cha = (ownStar - calVal)%20;
+            int _cha = (ownStar - packTotal)%20;
             resGift._level = 20;
             giftStartBase = ownStar - _cha;
         }
@@ -213,11 +213,11 @@ public class PopupManager_Victory : MonoBehaviour
         // Runs until the popup is destroyed, keeping the hero mesh in step with the UI fade.
         while (true)
         {
-            float val = canvasGrp.alpha;
-            color.r = val;
-            color.g = val;
-            color.b = val;
-            color.a = val;
+            float alpha = canvasGrp.alpha;
+            color.r = alpha;
+            color.g = alpha;
+            color.b = alpha;
+            color.a = alpha;
 
             _heroRender.material.SetColor("_cColor", color);
 
