@@ -23,9 +23,7 @@ public class EvaluateAnim : MonoBehaviour
 
     public void setEvaluate(int n)
     {
-        string m_AnimName = "_dang";
-        m_AnimName = n + m_AnimName;
-        startAnimaiton(m_AnimName);
+        startAnimaiton(n + "_dang");
     }
 
     public void setShiningStar()

@@ -263,8 +263,7 @@ public class PopupManager_Victory : MonoBehaviour
             }
 
             GameObject m_star = ScoreManager.Instance.LightingAVictoryStar(Vector2.zero, target.transform.localRotation);
-            EvaluateAnim m_anim = m_star.GetComponent<EvaluateAnim>();
-            m_anim.setVictoryStar();
+            m_star.GetComponent<EvaluateAnim>().setVictoryStar();
 
             m_star.transform.parent = target.transform;
             m_star.transform.localPosition = _starOffset;

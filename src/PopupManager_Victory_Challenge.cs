@@ -152,8 +152,7 @@ public class PopupManager_Victory_Challenge : MonoBehaviour
             }
 
             GameObject m_star = ScoreManager.Instance.LightingAVictoryStar(Vector2.zero, target.transform.localRotation);
-            EvaluateAnim m_anim = m_star.GetComponent<EvaluateAnim>();
-            m_anim.setVictoryStar();
+            m_star.GetComponent<EvaluateAnim>().setVictoryStar();
 
             m_star.transform.parent = target.transform;
             m_star.transform.localPosition = new Vector2(-18f, 220f);
@@ -177,9 +176,7 @@ public class PopupManager_Victory_Challenge : MonoBehaviour
     {
         // The label "Level" is fixed English here, not taken from LanguageManager.
         Text_Level.text = "Level " + m_level;
-        int _score = LevelManager.Instance.m_scoreInLevel;
-        string _scoreText = M_Functions.commafy(_score);
-        Text_ScoreCount.text = _scoreText;
+        Text_ScoreCount.text = M_Functions.commafy(LevelManager.Instance.m_scoreInLevel);
     }
 
 

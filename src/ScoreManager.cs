@@ -76,7 +76,7 @@ public class ScoreManager : MonoBehaviour
                 m_type = 1;
             }
 
-            GameObject m_newEvaluate = Instantiate(m_evaluates[m_type-1], new Vector2(0, 300), Quaternion.identity) as GameObject;
+            Instantiate(m_evaluates[m_type-1], new Vector2(0, 300), Quaternion.identity);
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Voice_Judge + m_type);
         }
     }
