@@ -36,18 +36,18 @@ public class ScoreManager : MonoBehaviour
     {
         for (int i = 0; i < LevelCount; ++i)
         {
-            scores[i] = PlayerPrefs.GetInt((scoreHead + i).ToString(), 0);
+            scores[i] = PlayerPrefs.GetInt(scoreHead + i, 0);
         }
     }
 
     public void SetScore(int Level, int Score)
     {
-        PlayerPrefs.SetInt((scoreHead + Level).ToString(), Score);
+        PlayerPrefs.SetInt(scoreHead + Level, Score);
     }
 
     public int GetScore(int Level)
     {
-        return PlayerPrefs.GetInt((scoreHead + Level).ToString(), 0);
+        return PlayerPrefs.GetInt(scoreHead + Level, 0);
     }
 
     public void resetCombos()
