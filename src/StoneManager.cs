@@ -131,7 +131,7 @@ public class StoneManager : MonoBehaviour
     /// </summary>
     void state_End(Spine.AnimationState state, int trackIndex)
     {
-        string aniamtionName = ((Spine.TrackEntry)state.GetCurrent(trackIndex)).ToString();
+        string aniamtionName = state.GetCurrent(trackIndex).ToString();
         switch (aniamtionName)
         {
 			case "shitou_ruchang":
@@ -314,8 +314,7 @@ public class StoneManager : MonoBehaviour
             {
                 isPearlCollected = true;
                 m_animation.state.SetAnimation(0, "exit", false);
-                var meshRenderer = m_animation.transform.GetComponent<MeshRenderer>();
-                meshRenderer.sortingOrder += 50;
+                m_animation.transform.GetComponent<MeshRenderer>().sortingOrder += 50;
             }
             else
             {
@@ -365,7 +364,7 @@ public class StoneManager : MonoBehaviour
     /// </summary>
     void State_Complete(Spine.AnimationState state, int trackIndex, int loopCount)
     {
-        string aniamtionName = ((Spine.TrackEntry)state.GetCurrent(trackIndex)).ToString();
+        string aniamtionName = state.GetCurrent(trackIndex).ToString();
         switch (aniamtionName)
         {
             case "open":
