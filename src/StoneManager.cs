@@ -341,21 +341,21 @@ public class StoneManager : MonoBehaviour
             m_item.SetActive(true);
 
             SpriteIndex--;
-            string str = string.Empty;
+            string suffix = string.Empty;
             switch (n)
             {
                 case 1:
-                    str = "_zhong";
+                    suffix = "_zhong";
                     break;
                 case 0:
-                    str = "_xiao";
+                    suffix = "_xiao";
                     break;
                 default:
                     break;
             }
             // Track 2 keeps the exit separate from the entry and loop tracks. state_End destroys
             // the object when it finishes.
-            m_animation.state.SetAnimation(2, "shitou_tuichang" + str, false);
+            m_animation.state.SetAnimation(2, "shitou_tuichang" + suffix, false);
         }
     }
 
@@ -449,15 +449,15 @@ public class StoneManager : MonoBehaviour
             m_image.SetActive(false);
             m_ImageSprite = m_image.GetComponent<SpriteRenderer>();
 
-            string str = string.Empty;
+            string suffix = string.Empty;
             switch (state)
             {
                 case M_SquareState.Block1:
-                    str = "_xiao";
+                    suffix = "_xiao";
                     SpriteIndex = 0;
                     break;
                 case M_SquareState.Block2:
-                    str = "_zhong";
+                    suffix = "_zhong";
                     SpriteIndex = 1;
                     break;
                 default:
@@ -467,11 +467,11 @@ public class StoneManager : MonoBehaviour
             // suffix means the large one.
             if (isStart)
             {
-                m_animation.state.SetAnimation(0, "shitou_ruchang" + str, false);
+                m_animation.state.SetAnimation(0, "shitou_ruchang" + suffix, false);
             }
             else
             {
-                m_animation.state.SetAnimation(1, "shitou_xunhuan" + str, true);
+                m_animation.state.SetAnimation(1, "shitou_xunhuan" + suffix, true);
 
                 m_item.SetActive(false);
                 m_image.SetActive(true);
