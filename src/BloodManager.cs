@@ -40,7 +40,7 @@ public class BloodManager : MonoBehaviour {
         // The flag is set at once, but the image is hidden by _DoDamage, not here.
         isDamaged = true;
 
-        var bloodEx = (PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity) as PoolItem).gameObject;
+        var bloodEx = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
         bloodEx.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.Boss_LossBlood,this);
         bloodEx.GetComponent<MeshRenderer>().sortingOrder = 300;
     }
@@ -65,7 +65,7 @@ public class BloodManager : MonoBehaviour {
     {
         isDamaged = false;
 
-        var bloodEx = (PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity) as PoolItem).gameObject;
+        var bloodEx = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
         bloodEx.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.Boss_AddBlood,this);
         bloodEx.GetComponent<MeshRenderer>().sortingOrder = 300;
     }

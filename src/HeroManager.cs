@@ -27,7 +27,7 @@ public class HeroManager : MonoBehaviour {
     /// </summary>
     void state_End(Spine.AnimationState state, int trackIndex)
     {
-        string aniamtionName = ((Spine.TrackEntry)state.GetCurrent(trackIndex)).ToString();
+        string aniamtionName = state.GetCurrent(trackIndex).ToString();
         if (aniamtionName == "5moves")
         {
             Destroy(this.gameObject);

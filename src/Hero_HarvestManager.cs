@@ -26,7 +26,7 @@ public class Hero_HarvestManager : MonoBehaviour {
 
     void state_End(Spine.AnimationState state, int trackIndex)
     {
-        string aniamtionName = ((Spine.TrackEntry)state.GetCurrent(trackIndex)).ToString();
+        string aniamtionName = state.GetCurrent(trackIndex).ToString();
 
 		if (aniamtionName == "ruchang")
 		{
