@@ -5,11 +5,11 @@ public class CameraAdjust : MonoBehaviour {
     void Awake()
     {
         // At 1080x1920 the ratio is 0.5625 and the camera size is unchanged.
-        float sufInput = (1f * Screen.width) / Screen.height;
-        Camera.main.GetComponent<Camera>().orthographicSize /= sufInput / 0.5625f;
-        if (sufInput > 0.62f)
+        float aspect = (1f * Screen.width) / Screen.height;
+        Camera.main.GetComponent<Camera>().orthographicSize /= aspect / 0.5625f;
+        if (aspect > 0.62f)
         {
-            Camera.main.GetComponent<Camera>().orthographicSize *= sufInput / 0.62f;
+            Camera.main.GetComponent<Camera>().orthographicSize *= aspect / 0.62f;
         }
     }
 }

@@ -11,15 +11,15 @@ public class Curtain : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        Vector2 temp = transform.localScale;
+        Vector2 scale = transform.localScale;
         // Multiplying by 1f first stops Screen.width / Screen.height from being integer division.
-        float tmpVal = 1f * Screen.width / Screen.height;
-        temp.x *= tmpVal / 0.5625f;
-        if (tmpVal > 0.62f)
+        float aspect = 1f * Screen.width / Screen.height;
+        scale.x *= aspect / 0.5625f;
+        if (aspect > 0.62f)
         {
-            temp.x /= (tmpVal / 0.62f);
+            scale.x /= (aspect / 0.62f);
         }
-        temp.y = temp.y / (Screen.height / 1920f / (Screen.width / 1080f));
-        transform.localScale = temp;
+        scale.y = scale.y / (Screen.height / 1920f / (Screen.width / 1080f));
+        transform.localScale = scale;
     }
 }
