@@ -67,12 +67,12 @@ public class BossManager : MonoBehaviour
             case "boss_fangyu":
                 // Below 20 plays "boss_suiji", 20 to 39 plays "boss_suiji2", and anything else
                 // returns to idle.
-                int num = M_Functions.RandomInt(100);
-                if (num < 20)
+                int roll = M_Functions.RandomInt(100);
+                if (roll < 20)
                 {
                     m_animation.state.SetAnimation(6, "boss_suiji", false);
                 }
-                else if (num < 40)
+                else if (roll < 40)
                 {
                     m_animation.state.SetAnimation(7, "boss_suiji2", false);
                 }

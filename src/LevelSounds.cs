@@ -37,7 +37,7 @@ public class LevelSounds : MonoBehaviour {
     /// </summary>
     public void PlayAudio(string Name,string tag){
     	if(M_GameData.getIsAudioOpen()){
-			ArrayList m_temp=new ArrayList();
+			ArrayList m_tagEntry=new ArrayList();
 			GameObject m_audio_gameObject=new GameObject();
 			m_audio_gameObject.transform.parent=transform;
 			AudioClip m_audioClip=Resources.Load("Sounds/Audios/"+Name) as AudioClip;
@@ -45,9 +45,9 @@ public class LevelSounds : MonoBehaviour {
 			m_audioSource.clip=m_audioClip;
 			m_audioSource.loop=true;
 			m_audioSource.Play();
-			m_temp.Add(tag);
-			m_temp.Add(m_audio_gameObject);
-			m_tagAudios.Add(m_temp);
+			m_tagEntry.Add(tag);
+			m_tagEntry.Add(m_audio_gameObject);
+			m_tagAudios.Add(m_tagEntry);
 		}
     }
     /// <summary>
