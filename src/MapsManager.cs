@@ -205,7 +205,7 @@ public class MapsManager : MonoBehaviour {
 					// Boundaries the player has already passed get no lock cloud, yet still add a
 					// split line so the style fades keep lining up with the segments.
 					if (index > stayLevel) {
-						GameObject objLock = Instantiate(Vals.Inst._lockClouds.loaded) as GameObject;
+						GameObject objLock = Instantiate(Vals.Inst._lockClouds.loaded);
 						Transform tsfLock = objLock.transform;
 						tsfLock.SetParent(_cloudsRootTrans);
 						tsfLock.localPosition = new Vector3(0.0f, yLock);
@@ -245,7 +245,7 @@ public class MapsManager : MonoBehaviour {
 				// prefab, as long as the style has two or more.
 				bgCloudPfbCheckList.Remove(preBgCloudPfb);
 				GameObject pfbBgCloud = preBgCloudPfb = Common_Expand.randGet(bgCloudPfbCheckList);
-				GameObject objBgCloud = Instantiate(pfbBgCloud) as GameObject;
+				GameObject objBgCloud = Instantiate(pfbBgCloud);
 				Transform tsfBgCloud = objBgCloud.transform;
 				tsfBgCloud.SetParent(_cloudsRootTrans);
 				tsfBgCloud.SetAsFirstSibling();
@@ -269,7 +269,7 @@ public class MapsManager : MonoBehaviour {
 				
 				if(mapStyle._exCloudPfbs.Length > 0) {
 					GameObject pfbEx = Common_Expand.randGet(mapStyle._exCloudPfbs);
-					GameObject objEx = Instantiate(pfbEx) as GameObject;
+					GameObject objEx = Instantiate(pfbEx);
 					Transform tsfEx = objEx.transform;
 					tsfEx.SetParent(tsfBgCloud);
 					tsfEx.SetAsFirstSibling();
@@ -287,7 +287,7 @@ public class MapsManager : MonoBehaviour {
 		_btnLevelTransList = new List<Transform>(Vals.Inst._totalLevelCount);
 		for (int i = 0; i < Vals.Inst._totalLevelCount; i++) {
 
-			GameObject objBtn = Instantiate(_btnLevelPfb) as GameObject;
+			GameObject objBtn = Instantiate(_btnLevelPfb);
 			Transform tsfBtn = objBtn.transform;
 			_btnLevelTransList.Add(tsfBtn);
 
@@ -653,7 +653,7 @@ public class MapsManager : MonoBehaviour {
 		if (isClaimed) {
 			for (int i = 0, n = m_PackAdsID.Count; i<n; i++) {
 				if((M_VungleAds)m_PackAdsID[i] == m_adsID){
-					Debug.Log((GameObject)m_PackGameObjects[i]);
+					Debug.Log(m_PackGameObjects[i]);
 					((GameObject)m_PackGameObjects[i]).transform.FindChild("Pack").GetComponent<PackInMap>().ClosePack();
                     m_PackGameObjects.RemoveAt(i);
                     m_PackAdsID.RemoveAt(i);
