@@ -31,7 +31,7 @@ public class HeartUseEffect : MonoBehaviour
 
     private void State_Complete(Spine.AnimationState state, int trackIndex, int loopCount)
     {
-        Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 
     private void State_Event(Spine.AnimationState state, int trackIndex, Spine.Event e)

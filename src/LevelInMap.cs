@@ -133,7 +133,7 @@ public class LevelInMap : MonoBehaviour
                 {
                     // The locked marker for the current last level is hidden until UnLockLevel
                     // turns it on again.
-                    base.gameObject.SetActive(false);
+                    gameObject.SetActive(false);
                 }
                 break;
 
@@ -290,7 +290,7 @@ public class LevelInMap : MonoBehaviour
         }
         else if (((((state.GetCurrent(trackIndex).ToString() == M_Functions.Level_Normal_N_out) || (state.GetCurrent(trackIndex).ToString() == M_Functions.Level_Normal_P_out)) || (state.GetCurrent(trackIndex).ToString() == M_Functions.Level_BOSS_P_out)) || (state.GetCurrent(trackIndex).ToString() == M_Functions.Level_BOSS_N_out)))
         {
-            Destroy(base.gameObject);
+            Destroy(gameObject);
         }
     }
 
@@ -343,7 +343,7 @@ public class LevelInMap : MonoBehaviour
 
             case M_LevelState.NORMAL_N:
                 // It is reactivated here because setLevel hid the locked last level.
-                base.gameObject.SetActive(true);
+                gameObject.SetActive(true);
                 M_GameData.setLevelState(m_levelCount, M_LevelState.NORMAL_P);
                 StopName_Stone = M_Functions.Level_Normal_P_out;
                 m_AStone.state.SetAnimation(4, M_Functions.Level_Normal_unlock, false);

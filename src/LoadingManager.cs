@@ -168,7 +168,7 @@ public class LoadingManager : MonoBehaviour
         else if (aniName == "TC")
         {
             // Reaching the end of "TC" is the only place this overlay destroys itself.
-            Destroy(base.gameObject);
+            Destroy(gameObject);
         }
     }
 
